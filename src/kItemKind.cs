@@ -1,0 +1,8 @@
+/// <summary>
+/// Kinds of items the player can hold.
+/// </summary>
+public enum kItemKind{
+	Cherry,
+	MiracleFruit,
+	StarFruit
+}
