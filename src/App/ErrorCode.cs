@@ -6,6 +6,7 @@ namespace App
 		/// エラー発生しないコード.
 		/// </summary>
 		NoError = 0,
+		Success = NoError,
 		
 		/// <summary>
 		/// サーバータイムアウト（10000〜19999)

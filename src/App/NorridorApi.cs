@@ -57,7 +57,7 @@ namespace App
             }
 
             // ユーザー情報取得
-            public void GetUser(Callback callback, bool fromCache, bool showLoading = true)
+            public void GetUser(Callback callback, bool fromCache = false, bool showLoading = true)
             {
                 string url = GenerateUrl("user/show");
                 url = AppendSessionId(url);
@@ -189,7 +189,7 @@ namespace App
             }
 
             // キャラクター一覧
-            public void GetCharacterList(Callback callback, int pcSoftId, bool fromCache, bool showLoading = true)
+            public void GetCharacterList(Callback callback, int pcSoftId, bool fromCache = false, bool showLoading = true)
             {
                 string url = GenerateUrl("character/list?pc_soft_id={0}");
                 url = string.Format(url, pcSoftId);
@@ -207,7 +207,7 @@ namespace App
             }
 
             // ミニゲーム・アイテム一覧
-            public void GetGameList(Callback callback, int pcSoftId,  bool fromCache, bool showLoading = true)
+            public void GetGameList(Callback callback, int pcSoftId,  bool fromCache = false, bool showLoading = true)
             {
                 string url = GenerateUrl("game/list?pc_soft_id={0}");
                 url = string.Format(url, pcSoftId);

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using ZDatabase;
+using ZDataBase;
 
 namespace App.Model
 {

@@ -40,7 +40,7 @@ namespace App.Widget
 			}
 
 			if (genre != null) {
-				Debug.Log ("table genre : " + genre.genre_code);
+				Debug.Log ("table genre : " + genre.genre_id);
 				pcSoftlist = pcSoftlist.SelectByGenre (genre);
 			}
 

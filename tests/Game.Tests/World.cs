@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One process-wide world for the tests: the server stand-in in-process on a free loopback port,
+/// reached through HTTP_PROXY as the player reaches it, a fresh persistent data folder, and the
+/// project's scenes registered.
+/// </summary>
+public static class World
+{
+  static readonly object gate = new object();
+  static bool booted;
+
+  public static void Boot()
+  {
+    lock (gate)
+    {
+      if (booted)
+      {
+        return;
+      }
+      var listener = new TcpListener(IPAddress.Loopback, 0);
+      listener.Start();
+      int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+      listener.Stop();
+      ApiServer.Server.Start(port);
+      Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + port);
+      string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(data);
+      Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
+      Startup.Register();
+      booted = true;
+    }
+  }
+}
