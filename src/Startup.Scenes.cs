@@ -3,8 +3,8 @@ using App.Controller;
 using App.Widget;
 
 /// <summary>
-/// Scene setups, part 1: News, Introduction, Agreement, Registration, Top, MessageDetail,
-/// WebView and MyGallery.
+/// The scene setups (PazzleMain's is in Startup.Puzzle.cs): the objects, components and links
+/// each scene's scripts use, named as a player clicks them.
 /// </summary>
 public static partial class Startup
 {
@@ -134,7 +134,9 @@ public static partial class Startup
 		GameObject genres = CommonParts.Child(main.sideMenuContents, "Genres");
 		GenreListView genreList = genres.AddComponent<GenreListView>();
 		genreList.genrePrefab = (GameObject)Resources.Load("Prefabs/GenreItem");
-		genreList.eventHandlers = new GameObject[] { topView, root };
+		// MainController first: it shows the title view, which then takes the genre (an inactive
+		// object gets no messages).
+		genreList.eventHandlers = new GameObject[] { root, topView };
 		genreList.grid = genres.AddComponent<UIGrid>();
 		genreList.grid.maxPerLine = 1;
 	}
@@ -310,7 +312,8 @@ public static partial class Startup
 	private static GameObject AddArrow(GameObject root, string name, string caption, bool next, CharacterSelectPageScrollView pages, CharacterSelectController controller)
 	{
 		GameObject go = CommonParts.Child(root, name);
-		go.AddComponent<UIButton>();
+		// The first character is shown first, so there is none before it.
+		go.AddComponent<UIButton>().isEnabled = next;
 		TapArrowButtonHandler arrow = go.AddComponent<TapArrowButtonHandler>();
 		arrow.scrollView = pages.gameObject;
 		arrow.isNextButton = next;

@@ -61,6 +61,7 @@ public static class Server
             JsonObject answer;
             lock (store)
             {
+                if (store.FailNext.Remove(path, out var status)) return Results.StatusCode(status);
                 try
                 {
                     var call = new Call(request.Query, store);

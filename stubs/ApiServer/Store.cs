@@ -157,6 +157,8 @@ public class Store
     public readonly Dictionary<string, UserState> Users = [];
     /// <summary>Moves the server clock (lets a test see cherry recover without waiting).</summary>
     public TimeSpan Shift;
+    /// <summary>Lets a test fail the next request to /v1/PATH with an HTTP status.</summary>
+    public readonly Dictionary<string, int> FailNext = [];
 
     public Store(string seedPath)
     {

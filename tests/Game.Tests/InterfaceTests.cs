@@ -206,11 +206,21 @@ public class InterfaceTests
     Assert.Empty(InAppPurchaseManager.Unconsumed);
     Assert.Empty(InAppPurchaseManager.Receipts);
 
+    // A retryable server failure keeps the receipt; the purchase is sent again at the next start-up.
+    World.Server.FailNext["shop_item/buy"] = 500;
+    Assert.True(Player.Click(paid));
+    Assert.True(Shows(Localization.Get("failed_to_get_data_retryable").Replace("\n", " / ")));
+    Assert.Single(InAppPurchaseManager.Receipts);
+    Ok();
+    Player.Start("Top");
+    Assert.True(Shows("StarFruits: 012"));
+    Assert.Empty(InAppPurchaseManager.Receipts);
+
     // A purchase left unconsumed is sent at the next start-up.
     InAppPurchaseManager.ResetForTests();
     InAppPurchaseManager.LeaveUnconsumedForTests("com.example.app.star5");
     Player.Start("Top");
-    Assert.True(Shows("StarFruits: 012"));
+    Assert.True(Shows("StarFruits: 017"));
     Assert.Empty(InAppPurchaseManager.Unconsumed);
     Assert.Empty(InAppPurchaseManager.Receipts);
   }

@@ -32,6 +32,8 @@ public class PuzzleTests
   static GamePlay Enter(int starFruits = 0)
   {
     GameDataTransfer gdt = GameDataTransfer.Instance;
+    gdt.selectedSoft = new PCSoft { pc_soft_id = 1 };
+    gdt.selectedCharacter = new Character { character_id = 1 };
     gdt.playGame = new Game { game_id = 101, stage_id = 1 };
     gdt.starFruits = starFruits;
     gdt.TransferScene("PazzleMain");
@@ -185,8 +187,10 @@ public class PuzzleTests
     Assert.Equal(GameState.GameOver, play.state);
 
     Assert.True(Player.Click("ContinueBox/Shop"));
-    Assert.True(Player.WaitUntil(() => Player.Find("ShopPopup") != null, 15));
-    Assert.True(Player.Click("ShopPopup/Close"));
+    Assert.True(Player.WaitUntil(() => Player.Find("ShopPopup/Grid/ShopItem(Clone)/Buy") != null, 15));
+    Assert.True(Player.Click("ShopPopup/Grid/ShopItem(Clone)/Buy"));
+    Assert.True(Player.WaitUntil(() => Player.Screen().Contains("MiracleFruits: 001"), 15));
+    Assert.Null(Player.Find("ShopPopup"));
 
     Assert.True(Player.Click("ContinueBox/Retire"));
     Assert.True(SceneIs("GameResult"));
@@ -199,6 +203,7 @@ public class PuzzleTests
     Begin();
     Assert.True(Player.Click("QuitButton"));
     Assert.True(SceneIs("ItemStageSelect"));
+    Assert.True(Player.WaitUntil(() => Player.Screen().Contains("Condition: 8手以内に氷を3個壊せ！"), 15));
 
     Enter();
     Assert.True(Player.Click("DebugButton"));

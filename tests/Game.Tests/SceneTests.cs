@@ -88,10 +88,20 @@ public class SceneTests
       Assert.True(Shows("web page お知らせ"));
       Click("StartButton");
       Scene("Top");
+
+      World.Server.Seed.App.Version = 2;
+      Player.Start("News");
+      Assert.True(Shows(Localization.Get("update_notice").Replace("\n", " / ")));
+      Player.Wait(0.5f);
+      Assert.DoesNotContain("web page", Player.Screen());
+      Click("OK");
+      Assert.Contains(World.Server.Seed.App.UrlScheme, Player.OpenedUrls);
+      Assert.True(Player.QuitRequested);
     }
     finally
     {
       Application.genuine = false;
+      World.Server.Seed.App.Version = 1;
     }
   }
 
@@ -194,26 +204,31 @@ public class SceneTests
     Menu("SettingButton");
     Assert.Equal("SETTING", Text("NavigationBar/Label(title)"));
 
-    Menu("GenreItem(Clone)#2");
-    Assert.Equal("ファンタジー", Text("NavigationBar/Label(title)_jp"));
-    Assert.True(Player.WaitUntil(() => Titles() == "52", 15));
+    Menu("GenreItem(Clone)#3");
+    Assert.Equal("学園", Text("NavigationBar/Label(title)_jp"));
+    Player.WaitUntil(() => Titles() == "31", 15);
+    Assert.Equal("31", Titles());
     Assert.False(Active("3_Sort"));
     Assert.Equal("sort_AtoZ", Player.Find("2_Sort").GetComponent<UISprite>().spriteName);
     Click("2_Sort");
     Assert.Equal("カナ順", Text("SortLabel"));
-    Assert.True(Player.WaitUntil(() => Titles() == "25", 15));
+    Player.WaitUntil(() => Titles() == "13", 15);
+    Assert.Equal("13", Titles());
     Assert.Equal(Player.Find("2_Sort").transform.localPosition.x, Player.Find("SortBar/Arrow").transform.localPosition.x);
 
     Menu("TopButton");
     Assert.Equal("TOP PAGE", Text("NavigationBar/Label(title)"));
-    Assert.True(Player.WaitUntil(() => Titles() == "54321", 15));
+    Player.WaitUntil(() => Titles() == "54321", 15);
+    Assert.Equal("54321", Titles());
     Click("2_Sort");
     Assert.Equal("おすすめ", Text("SortLabel"));
-    Assert.True(Player.WaitUntil(() => Titles() == "215", 15));
+    Player.WaitUntil(() => Titles() == "215", 15);
+    Assert.Equal("215", Titles());
     Click("3_Sort");
     Assert.Equal("履歴", Text("SortLabel"));
     Click("1_Sort");
-    Assert.True(Player.WaitUntil(() => Titles() == "54321", 15));
+    Player.WaitUntil(() => Titles() == "54321", 15);
+    Assert.Equal("54321", Titles());
     Click("GameTitle(Clone)#1");
     Scene("CharacterSelect");
     Assert.True(Shows("Title: 時計塔の魔法使い"));
@@ -358,17 +373,23 @@ public class SceneTests
     Assert.True(Shows("Image#3: texture character_3_thumb"));
     Assert.True(Shows("StarFruits: 001"));
     Assert.True(Active("Star1/Star_Off"));
-    Click("PrevButton");
-    Assert.True(Shows("Name: 桐島しおり"));
+    Assert.False(Player.Click("PrevButton"));
     Click("NextButton");
     Assert.True(Shows("Name: 日向まひる"));
     Assert.False(Player.Find("NextButton").GetComponent<UIButton>().isEnabled);
-    // A drag that stops on the first page.
-    GameObject scroll = Player.Find("ScrollView");
-    scroll.transform.localPosition = new Vector3(256, 0, 0);
-    scroll.GetComponent<UIScrollView>().onStoppedMoving();
-    Assert.Equal("春野さくら", Text("NameBox/Name"));
+    Click("PrevButton");
+    Assert.True(Shows("Name: 桐島しおり"));
+    Click("PrevButton");
+    Assert.True(Shows("Name: 春野さくら"));
     Assert.False(Player.Find("PrevButton").GetComponent<UIButton>().isEnabled);
+    // A drag that stops on the second page.
+    GameObject scroll = Player.Find("ScrollView");
+    scroll.transform.localPosition = new Vector3(128, 0, 0);
+    scroll.GetComponent<UIScrollView>().onStoppedMoving();
+    Assert.Equal("桐島しおり", Text("NameBox/Name"));
+    Assert.True(Player.Find("PrevButton").GetComponent<UIButton>().isEnabled);
+    Click("PrevButton");
+    Assert.True(Shows("Name: 春野さくら"));
     Click("NameBox");
     Assert.True(Shows("Picture: texture character_1_original"));
     Assert.Equal("明るい幼なじみ。\n坂の上の家に住む。", Text("CharacterPopup/Description"));
@@ -403,6 +424,7 @@ public class SceneTests
     Click("FullScreen/CloseButton");
     Assert.False(Active("FullScreen"));
     Assert.NotEqual(ScreenOrientation.AutoRotation, Screen.orientation);
+    Assert.True(Player.WaitUntil(() => Active("StarFruitToggle"), 15));
     Assert.True(Player.Toggle("StarFruitToggle"));
     Click("PlayButton");
     Scene("PazzleMain");
@@ -418,6 +440,7 @@ public class SceneTests
     }
     Click("QuitButton");
     Scene("ItemStageSelect");
+    Assert.True(Shows("Status_en: PLAY!"));
     Click("PlayButton");
     Assert.True(Shows("チェリーが足りません"));
     Click("BackButton");
@@ -433,6 +456,7 @@ public class SceneTests
     r.clear_flag = clear;
     r.selectedSoft = new PCSoft { pc_soft_id = 1, brand_id = 1, genre_ids = "1,3", pc_soft_name = "さくら坂の約束", description = "" };
     r.selectedCharacter = new Character { character_id = 1, character_name = "春野さくら", description = "" };
+    CharacterSelectDataTransfer.Instance.selectedSoft = r.selectedSoft;
     eeafPlugin.Reported.Clear();
     r.TransferScene("GameResult");
     Scene("GameResult");
@@ -515,8 +539,8 @@ public class SceneTests
     Assert.True(Shows("Status_en#1: CLEAR!"));
     Assert.Equal("PLAY!", SubText("StageItem(Clone)#2", "StatusBg/Status_en"));
     Assert.Equal("2", Text("StageNumber"));
+    Assert.True(Player.WaitUntil(() => !Active("Cherry/Cherry5"), 15));
     Assert.True(Active("Cherry/Cherry4"));
-    Assert.False(Active("Cherry/Cherry5"));
     Click("StageItem(Clone)#1");
     Assert.Equal("1", Text("StageNumber"));
     Assert.True(UnityEngine.Object.FindObjectOfType<AudioSourceManage>().seAudioSource.isPlaying);

@@ -16,6 +16,9 @@ public static class World
   static readonly object gate = new object();
   static bool booted;
 
+  /// <summary>The server stand-in's state (FailNext, Shift).</summary>
+  public static ApiServer.Store Server { get; private set; }
+
   public static void Boot()
   {
     lock (gate)
@@ -28,7 +31,7 @@ public static class World
       listener.Start();
       int port = ((IPEndPoint)listener.LocalEndpoint).Port;
       listener.Stop();
-      ApiServer.Server.Start(port);
+      Server = ApiServer.Server.State(ApiServer.Server.Start(port));
       Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + port);
       string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(data);

@@ -41,7 +41,7 @@ namespace App.Model {
 		/// </summary>
 		public override APIResponse CreateNew(WWW www) {
 			var user = APIResponse.Create<User>(www);
-			if (user.Success) Session.Stamina = new Stamina(user.cherry, user.next_cherry_recovery_time);
+			Session.Stamina = new Stamina(user.cherry, user.next_cherry_recovery_time);
 			return user;
 		}
 
