@@ -5,24 +5,28 @@ using App.Model;
 /// The shared sound player made from the Prefabs/AudioSource prefab; the volumes come from the
 /// session.
 /// </summary>
-public class AudioSourceManage : MonoBehaviour {
-
+public class AudioSourceManage : MonoBehaviour
+{
 	public AudioSource bgmAudioSource;
 	public AudioSource seAudioSource;
 
 	// A BGM already playing goes on.
-	public void PlayBGM(){
+	public void PlayBGM()
+	{
 		bgmAudioSource.volume = Session.BgmVolume;
-		if(!bgmAudioSource.isPlaying){
+		if (!bgmAudioSource.isPlaying)
+		{
 			bgmAudioSource.Play();
 		}
 	}
 
-	public void StopBGM(){
+	public void StopBGM()
+	{
 		bgmAudioSource.Stop();
 	}
 
-	public void PlaySE(){
+	public void PlaySE()
+	{
 		seAudioSource.volume = Session.SeVolume;
 		seAudioSource.Play();
 	}

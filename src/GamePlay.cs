@@ -163,10 +163,8 @@ public class GamePlay : MonoBehaviour
 		TrySwap(r1, c1, row, col);
 	}
 
-	/// <summary>
-	/// Swaps two neighbours; without a line they swap back and false is returned.
-	/// </summary>
-	internal bool TrySwap(int r1, int c1, int r2, int c2)
+	// Swaps two neighbours; without a line they swap back.
+	void TrySwap(int r1, int c1, int r2, int c2)
 	{
 		grid.Swap(r1, c1, r2, c2);
 		var lines = grid.FindLines();
@@ -174,7 +172,7 @@ public class GamePlay : MonoBehaviour
 		{
 			grid.Swap(r1, c1, r2, c2);
 			Refresh();
-			return false;
+			return;
 		}
 		if (level.mode == GameMode.MoveLimit)
 		{
@@ -198,16 +196,12 @@ public class GamePlay : MonoBehaviour
 		{
 			state = GameState.GameClear;
 			Debug.Log("GamePlay: clear, score " + score);
-			if (gameController != null)
-			{
-				gameController.OnGameCleared();
-			}
+			gameController.OnGameCleared();
 		}
 		else if (level.mode == GameMode.MoveLimit && movesLeft <= 0)
 		{
 			OutOfLimit();
 		}
-		return true;
 	}
 
 	int SecondsShown()
@@ -225,10 +219,7 @@ public class GamePlay : MonoBehaviour
 		state = GameState.GameOver;
 		Debug.Log("GamePlay: out of " + (level.mode == GameMode.MoveLimit ? "moves" : "time"));
 		Refresh();
-		if (gameController != null)
-		{
-			gameController.OnContinue();
-		}
+		gameController.OnContinue();
 	}
 
 	void BuildTiles()

@@ -12,7 +12,7 @@ public static partial class Startup
 	/// <summary>
 	/// Registers Prefabs/AudioSource (the shared sound player) and Prefabs/ShopItemView.
 	/// </summary>
-	internal static void RegisterCommonPrefabs()
+	private static void RegisterCommonPrefabs()
 	{
 		Resources.RegisterPrefab("Prefabs/AudioSource", () =>
 		{
@@ -37,9 +37,8 @@ public static partial class Startup
 	}
 
 	/// <summary>
-	/// Adds the loading overlay, the message box (a MessageBoxEx, so it also shows START), the
-	/// per-scene API client and bundle loader, and, unless a previous scene kept them, the
-	/// services that live across scenes. Call it in every scene setup.
+	/// Every scene's parts: loading overlay, message box (a MessageBoxEx: it also shows START), API
+	/// client, bundle loader, and the services kept across scenes unless a previous scene made them.
 	/// </summary>
 	internal static void AddCommon()
 	{
@@ -83,11 +82,10 @@ public static partial class Startup
 	}
 
 	/// <summary>
-	/// Adds the hidden shop popup named "ShopPopup" under parent; a completed purchase sends
-	/// OnBuyItemFinished to sceneController. ChangeOverlay_shop finds it with
-	/// highOrderObjName = parent's name and overlayObjName = "ShopPopup".
+	/// The hidden shop popup "ShopPopup" under parent; a completed purchase sends OnBuyItemFinished
+	/// to sceneController.
 	/// </summary>
-	internal static GameObject AddShopPopup(GameObject parent, GameObject sceneController)
+	private static GameObject AddShopPopup(GameObject parent, GameObject sceneController)
 	{
 		GameObject go = CommonParts.Child(parent, "ShopPopup");
 		PopupController_shop popup = go.AddComponent<PopupController_shop>();

@@ -8,7 +8,7 @@ using App.Widget;
 /// </summary>
 public static partial class Startup
 {
-	internal static void SetupPazzleMain()
+	private static void SetupPazzleMain()
 	{
 		AddCommon();
 

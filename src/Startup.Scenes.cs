@@ -54,10 +54,7 @@ public static partial class Startup
 		AddCommon();
 		GameObject root = new GameObject("Agreement");
 		CommonParts.Label(root, "Text", "利用規約に同意のうえ、ご利用ください。");
-		GameObject agree = CommonParts.Child(root, "AgreeButton");
-		agree.AddComponent<UIButton>();
-		agree.AddComponent<GoToScene>().sceneName = BaseConfig.RegistrationSceneName;
-		CommonParts.Label(agree, "Label", "同意する");
+		SceneParts.Button<GoToScene>(root, "AgreeButton", "同意する").sceneName = BaseConfig.RegistrationSceneName;
 	}
 
 	private static void SetupRegistration()
@@ -127,10 +124,7 @@ public static partial class Startup
 		CommonParts.Button(main.sideMenuContents, "TopButton", "TOP", main, "OnClickTopButton");
 		CommonParts.Button(main.sideMenuContents, "MessageButton", "メッセージ", main, "OnClickMessageButton");
 		CommonParts.Button(main.sideMenuContents, "SettingButton", "設定", main, "OnClickSettingButton");
-		GameObject gallery = CommonParts.Child(main.sideMenuContents, "GalleryButton");
-		gallery.AddComponent<UIButton>();
-		gallery.AddComponent<GoToScene>().sceneName = "MyGallery";
-		CommonParts.Label(gallery, "Label", "マイギャラリー");
+		SceneParts.Button<GoToScene>(main.sideMenuContents, "GalleryButton", "マイギャラリー").sceneName = "MyGallery";
 		GameObject genres = CommonParts.Child(main.sideMenuContents, "Genres");
 		GenreListView genreList = genres.AddComponent<GenreListView>();
 		genreList.genrePrefab = (GameObject)Resources.Load("Prefabs/GenreItem");
@@ -197,22 +191,27 @@ public static partial class Startup
 	{
 		GameObject shop = AddShopPopup(root, root);
 		shop.name = kindName + "Shop";
-		GameObject go = CommonParts.Child(bar, kindName + "ShopButton");
-		go.AddComponent<UIButton>();
-		ChangeOverlay_shop overlay = go.AddComponent<ChangeOverlay_shop>();
+		ChangeOverlay_shop overlay = SceneParts.Button<ChangeOverlay_shop>(bar, kindName + "ShopButton", "+");
 		overlay.highOrderObjName = root.name;
 		overlay.overlayObjName = shop.name;
 		overlay.popupObject = shop;
 		overlay.popupItemKind = kind;
-		CommonParts.Label(go, "Label", "+");
+	}
+
+	// A scene's start: the common parts, its root with the controller, and the navigation bar
+	// whose back button calls the controller.
+	private static T NewScene<T>(string name, string title) where T : SceneController<T>
+	{
+		AddCommon();
+		T controller = new GameObject(name).AddComponent<T>();
+		controller.navigationBar = SceneParts.NavigationBar(controller.gameObject, title, controller);
+		return controller;
 	}
 
 	private static void SetupMessageDetail()
 	{
-		AddCommon();
-		GameObject root = new GameObject("MessageDetail");
-		MessageDetailController controller = root.AddComponent<MessageDetailController>();
-		controller.navigationBar = SceneParts.NavigationBar(root, "MESSAGE", controller);
+		MessageDetailController controller = NewScene<MessageDetailController>("MessageDetail", "MESSAGE");
+		GameObject root = controller.gameObject;
 		controller.shopItem = SceneParts.Sprite(root, "ItemImage", string.Empty);
 		controller.messageBodyLabel = CommonParts.Label(root, "Body", string.Empty);
 		controller.messageBodyLabel_full = CommonParts.Label(root, "BodyFull", string.Empty);
@@ -220,11 +219,8 @@ public static partial class Startup
 
 	private static void SetupWebView()
 	{
-		AddCommon();
-		GameObject root = new GameObject("WebView");
-		WebViewController controller = root.AddComponent<WebViewController>();
-		controller.navigationBar = SceneParts.NavigationBar(root, string.Empty, controller);
-		GameObject page = CommonParts.Child(root, "Page");
+		WebViewController controller = NewScene<WebViewController>("WebView", string.Empty);
+		GameObject page = CommonParts.Child(controller.gameObject, "Page");
 		controller.scalableWebView = page.AddComponent<ScalableWebView>();
 		// The controller sets the page's URL, then shows it.
 		page.SetActive(false);
@@ -249,18 +245,13 @@ public static partial class Startup
 		controller.mainContentsOverly.SetActive(false);
 
 		controller.sideMenuContents = CommonParts.Child(root, "SideMenu");
-		GameObject top = CommonParts.Child(controller.sideMenuContents, "TopButton");
-		top.AddComponent<UIButton>();
-		top.AddComponent<GoToScene>().sceneName = "Top";
-		CommonParts.Label(top, "Label", "TOP");
+		SceneParts.Button<GoToScene>(controller.sideMenuContents, "TopButton", "TOP").sceneName = "Top";
 	}
 
 	private static void SetupCharacterSelect()
 	{
-		AddCommon();
-		GameObject root = new GameObject("CharacterSelect");
-		CharacterSelectController controller = root.AddComponent<CharacterSelectController>();
-		controller.navigationBar = SceneParts.NavigationBar(root, "CHARACTER", controller);
+		CharacterSelectController controller = NewScene<CharacterSelectController>("CharacterSelect", "CHARACTER");
+		GameObject root = controller.gameObject;
 		controller.titleLabel = CommonParts.Label(root, "Title", string.Empty);
 		controller.descriptionLabel = CommonParts.Label(root, "Description", string.Empty);
 		controller.softTexture = SceneParts.Texture(root, "Cover");
@@ -283,10 +274,8 @@ public static partial class Startup
 
 		// The character's name box opens its picture.
 		GameObject popup = CommonParts.Child(root, "CharacterPopup");
-		GameObject nameBox = CommonParts.Child(root, "NameBox");
-		nameBox.AddComponent<UIButton>();
-		controller.boxChracterName = CommonParts.Label(nameBox, "Name", string.Empty);
-		ChangeOverlay_chracter open = nameBox.AddComponent<ChangeOverlay_chracter>();
+		ChangeOverlay_chracter open = SceneParts.Button<ChangeOverlay_chracter>(root, "NameBox", null);
+		controller.boxChracterName = CommonParts.Label(open.gameObject, "Name", string.Empty);
 		open.controller = controller;
 		open.popupObject = popup;
 		open.nameLabel = CommonParts.Label(popup, "Name", string.Empty);
@@ -294,7 +283,7 @@ public static partial class Startup
 		GameObject picture = CommonParts.Child(popup, "Picture");
 		open.itemViewPopup = picture.AddComponent<ChracterItemViewInPopup>();
 		open.itemViewPopup.image = picture.AddComponent<UITexture>();
-		AddOverlayToggle(popup, "CloseButton", "×", popup);
+		SceneParts.Button<ChangeOverlay_image>(popup, "CloseButton", "×").popupObject = popup;
 		popup.SetActive(false);
 
 		// Star N shows "on" while its "Star_Off" cover is hidden.
@@ -311,37 +300,20 @@ public static partial class Startup
 
 	private static GameObject AddArrow(GameObject root, string name, string caption, bool next, CharacterSelectPageScrollView pages, CharacterSelectController controller)
 	{
-		GameObject go = CommonParts.Child(root, name);
+		TapArrowButtonHandler arrow = SceneParts.Button<TapArrowButtonHandler>(root, name, caption);
 		// The first character is shown first, so there is none before it.
-		go.AddComponent<UIButton>().isEnabled = next;
-		TapArrowButtonHandler arrow = go.AddComponent<TapArrowButtonHandler>();
+		arrow.GetComponent<UIButton>().isEnabled = next;
 		arrow.scrollView = pages.gameObject;
 		arrow.isNextButton = next;
 		arrow.controller = controller;
-		CommonParts.Label(go, "Label", caption);
-		return go;
-	}
-
-	// A button that shows or hides popup (ChangeOverlay_image).
-	private static GameObject AddOverlayToggle(GameObject parent, string name, string caption, GameObject popup)
-	{
-		GameObject go = CommonParts.Child(parent, name);
-		go.AddComponent<UIButton>();
-		go.AddComponent<ChangeOverlay_image>().popupObject = popup;
-		if (caption != null)
-		{
-			CommonParts.Label(go, "Label", caption);
-		}
-		return go;
+		return arrow.gameObject;
 	}
 
 	private static void SetupItemStageSelect()
 	{
-		AddCommon();
-		GameObject root = new GameObject("ItemStageSelect");
+		ItemStageSelectController controller = NewScene<ItemStageSelectController>("ItemStageSelect", "STAGE SELECT");
+		GameObject root = controller.gameObject;
 		root.AddComponent<SoundManageBGM>();
-		ItemStageSelectController controller = root.AddComponent<ItemStageSelectController>();
-		controller.navigationBar = SceneParts.NavigationBar(root, "STAGE SELECT", controller);
 		controller.characterName = CommonParts.Label(root, "CharacterName", string.Empty);
 		AddItemBar(root, out controller.starFruitsLabel, out controller.miracleFruitsLabel, out controller.cherryGauge);
 
@@ -363,15 +335,16 @@ public static partial class Startup
 		// The stage's picture; a tap shows it full screen (rotating with the device), another
 		// tap closes it.
 		GameObject fullScreen = CommonParts.Child(root, "FullScreen");
-		GameObject image = AddOverlayToggle(selected, "StageImage", null, fullScreen);
-		stages.mainStageImage = image.AddComponent<UITexture>();
-		SceneParts.Sprite(image, "Lock", "lock");
-		AddOverlayToggle(fullScreen, "CloseButton", "×", fullScreen);
+		ChangeOverlay_image image = SceneParts.Button<ChangeOverlay_image>(selected, "StageImage", null);
+		image.popupObject = fullScreen;
+		stages.mainStageImage = image.gameObject.AddComponent<UITexture>();
+		SceneParts.Sprite(image.gameObject, "Lock", "lock");
+		SceneParts.Button<ChangeOverlay_image>(fullScreen, "CloseButton", "×").popupObject = fullScreen;
 		stages.fullScreenImage = SceneParts.Texture(fullScreen, "Picture");
 		StagePopupItemView popupView = fullScreen.AddComponent<StagePopupItemView>();
 		popupView.image = stages.fullScreenImage;
 		popupView.stageListView = stages;
-		image.GetComponent<ChangeOverlay_image>().stagePopupItemView = popupView;
+		image.stagePopupItemView = popupView;
 		fullScreen.AddComponent<AutorotateOnEnable>().scalingWidget = stages.fullScreenImage;
 		fullScreen.SetActive(false);
 
@@ -417,10 +390,7 @@ public static partial class Startup
 		GameObject popup = CommonParts.Child(controller.mainUIRoot, "Popup");
 		CommonParts.Button(popup, "RightButton", "もう一度", controller, "PopupRightButtonHandler");
 		CommonParts.Button(popup, "LeftButton", "TOPへ", controller, "PopupLeftButtonHandler");
-		GameObject characters = CommonParts.Child(popup, "CharacterSelectButton");
-		characters.AddComponent<UIButton>();
-		characters.AddComponent<gotoCharacterSelect>();
-		CommonParts.Label(characters, "Label", "キャラクター選択へ");
+		SceneParts.Button<gotoCharacterSelect>(popup, "CharacterSelectButton", "キャラクター選択へ");
 		controller.mainUIRoot.SetActive(false);
 	}
 }

@@ -52,16 +52,14 @@ public static partial class Startup
 		});
 		Resources.RegisterPrefab("Prefabs/GenreItem", () =>
 		{
-			GameObject go = new GameObject("GenreItem");
-			go.AddComponent<UIButton>();
-			go.AddComponent<GenreListItemView>().title = CommonParts.Label(go, "Title", string.Empty);
-			return go;
+			GenreListItemView view = SceneParts.Button<GenreListItemView>(null, "GenreItem", null);
+			view.title = CommonParts.Label(view.gameObject, "Title", string.Empty);
+			return view.gameObject;
 		});
 		Resources.RegisterPrefab("Prefabs/MessageItem", () =>
 		{
-			GameObject go = new GameObject("MessageItem");
-			go.AddComponent<UIButton>();
-			MessageListItemView view = go.AddComponent<MessageListItemView>();
+			MessageListItemView view = SceneParts.Button<MessageListItemView>(null, "MessageItem", null);
+			GameObject go = view.gameObject;
 			view.messageIcon = SceneParts.Sprite(go, "Icon", "message_new");
 			view.titleLabel = CommonParts.Label(go, "Title", string.Empty);
 			view.bodyLabel = CommonParts.Label(go, "Body", string.Empty);
@@ -70,9 +68,8 @@ public static partial class Startup
 		});
 		Resources.RegisterPrefab("Prefabs/StageItem", () =>
 		{
-			GameObject go = new GameObject("StageItem");
-			go.AddComponent<UIButton>();
-			StageListItemView view = go.AddComponent<StageListItemView>();
+			StageListItemView view = SceneParts.Button<StageListItemView>(null, "StageItem", null);
+			GameObject go = view.gameObject;
 			view.stageNumBg = SceneParts.Sprite(go, "NumberBg", "numberBg_normal");
 			view.stageNumberLabel = CommonParts.Label(view.stageNumBg.gameObject, "Number", string.Empty);
 			view.statusBg = SceneParts.Sprite(go, "StatusBg", "titleBg_normal");
@@ -86,7 +83,7 @@ public static partial class Startup
 	}
 
 	/// <summary>
-	/// Small builders for the scene setups (labels and buttons come from CommonParts).
+	/// Small builders for the scene setups (labels and method-calling buttons come from CommonParts).
 	/// </summary>
 	private static class SceneParts
 	{
@@ -100,6 +97,19 @@ public static partial class Startup
 		internal static UITexture Texture(GameObject parent, string name)
 		{
 			return CommonParts.Child(parent, name).AddComponent<UITexture>();
+		}
+
+		// A button whose click the added T handles, with its caption in a child "Label" (none for null).
+		internal static T Button<T>(GameObject parent, string name, string caption) where T : Component
+		{
+			GameObject go = CommonParts.Child(parent, name);
+			go.AddComponent<UIButton>();
+			T handler = go.AddComponent<T>();
+			if (caption != null)
+			{
+				CommonParts.Label(go, "Label", caption);
+			}
+			return handler;
 		}
 
 		internal static GameObject At(GameObject go, float x, float y)

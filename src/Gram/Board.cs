@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace Gram
 {
@@ -20,7 +19,7 @@ namespace Gram
 			random = random_;
 		}
 
-		public static bool InRange(int row, int col)
+		static bool InRange(int row, int col)
 		{
 			return row >= 0 && row < Size && col >= 0 && col < Size;
 		}

@@ -32,7 +32,7 @@ namespace Gram
 		}
 
 		// Columns: stage mode limit score ice cells ("row,col" each, or "-"); '#' starts a comment.
-		public static List<Level> Parse(string text)
+		static List<Level> Parse(string text)
 		{
 			var list = new List<Level>();
 			foreach (var raw in text.Split('\n'))

@@ -21,7 +21,7 @@ public static class Server
 
     public static int Port(WebApplication app) => new Uri(app.Urls.First()).Port;
 
-    /// <summary>The state of a started server (e.g. to move its clock with Store.Shift).</summary>
+    /// <summary>The state of a started server (e.g. to fail a request with Store.FailNext).</summary>
     public static Store State(WebApplication app) => app.Services.GetRequiredService<Store>();
 
     static WebApplication Build(int port)

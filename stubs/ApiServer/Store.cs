@@ -155,8 +155,6 @@ public class Store
 
     public readonly Seed Seed;
     public readonly Dictionary<string, UserState> Users = [];
-    /// <summary>Moves the server clock (lets a test see cherry recover without waiting).</summary>
-    public TimeSpan Shift;
     /// <summary>Lets a test fail the next request to /v1/PATH with an HTTP status.</summary>
     public readonly Dictionary<string, int> FailNext = [];
 
@@ -166,7 +164,7 @@ public class Store
             ?? throw new InvalidDataException(seedPath);
     }
 
-    public long Now => (DateTimeOffset.UtcNow + Shift).ToUnixTimeSeconds();
+    public long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
     public UserState Register(string nickname, string deviceToken)
     {

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using UnityEngine;
 
 public static class Localization
 {
@@ -21,11 +20,6 @@ public static class Localization
 	{
 		var d = new Dictionary<string, string>();
 		string path = Path.Combine(AppContext.BaseDirectory, "Resources", "Localization.txt");
-		if (!File.Exists(path))
-		{
-			Debug.LogWarning("Localization: " + path + " not found");
-			return d;
-		}
 		foreach (string line in File.ReadAllLines(path, Encoding.UTF8))
 		{
 			int i = line.IndexOf(',');

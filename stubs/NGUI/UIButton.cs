@@ -25,7 +25,7 @@ public class EventDelegate
 	// Calls the method (public or private) with the given arguments.
 	public void Execute()
 	{
-		if (target == null || string.IsNullOrEmpty(methodName)) return;
+		if (target == null) return;
 		const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly;
 		for (System.Type t = target.GetType(); t != null; t = t.BaseType)
 		{
@@ -48,7 +48,6 @@ public class EventDelegate
 
 	public static void Execute(List<EventDelegate> list)
 	{
-		if (list == null) return;
 		foreach (EventDelegate d in list.ToArray()) d.Execute();
 	}
 }
@@ -57,20 +56,12 @@ public class UIButton : MonoBehaviour
 {
 	public bool isEnabled = true;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
-	private string mNormalSprite;
 
 	// Setting it shows the sprite on this object's UISprite.
 	public string normalSprite
 	{
-		get
-		{
-			if (mNormalSprite != null) return mNormalSprite;
-			UISprite s = GetComponent<UISprite>();
-			return s != null ? s.spriteName : null;
-		}
 		set
 		{
-			mNormalSprite = value;
 			UISprite s = GetComponent<UISprite>();
 			if (s != null) s.spriteName = value;
 		}

@@ -101,8 +101,7 @@ public class TweenAlpha : MonoBehaviour
 		tw.to = alpha;
 		tw.duration = duration;
 		tw.elapsed = 0f;
-		tw.running = duration > 0f;
-		if (!tw.running) tw.Sample(1f);
+		tw.running = true;
 		return tw;
 	}
 

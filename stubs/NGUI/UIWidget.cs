@@ -53,7 +53,6 @@ public class UIWidget : UIRect
 
 public class UISpriteData
 {
-	public string name;
 	public int width;
 	public int height;
 }
@@ -65,8 +64,7 @@ public class UISprite : UIWidget
 	// No atlas here: a sprite keeps the size of its widget.
 	public UISpriteData GetAtlasSprite()
 	{
-		if (string.IsNullOrEmpty(spriteName)) return null;
-		return new UISpriteData { name = spriteName, width = width, height = height };
+		return new UISpriteData { width = width, height = height };
 	}
 
 	internal override string Show() { return string.IsNullOrEmpty(spriteName) ? null : "sprite " + spriteName; }

@@ -24,7 +24,6 @@ public class PushNotificationManager
 	// Polled while NeedTokenPolling: the token is ready, or registration failed.
 	public void CheckDeviceToken()
 	{
-		if (!NeedTokenPolling) return;
 		NeedTokenPolling = false;
 		string token;
 		try

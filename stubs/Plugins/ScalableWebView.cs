@@ -32,7 +32,6 @@ public class ScalableWebView : MonoBehaviour
 	{
 		requested = true;
 		if (!gameObject.activeSelf) gameObject.SetActive(true);
-		title = error = null;
 		loading = true;
 		StartCoroutine(Fetch(Url));
 	}

@@ -60,8 +60,8 @@ namespace SALib
 	/// <summary>After a failure (Start) the next try waits Interval seconds; after MaxTries failures in a row it gives up until Stop.</summary>
 	public class RetryTimer
 	{
-		public float Interval = 10f;
-		public int MaxTries = 3;
+		private const float Interval = 10f;
+		private const int MaxTries = 3;
 		private int failures;
 		private float retryAt;
 

@@ -23,7 +23,6 @@ namespace UnityEngine
 		}
 		public static int loadedLevel { get { return Scenes.current; } }
 		public static string loadedLevelName { get { return Scenes.current < 0 ? "" : Scenes.list[Scenes.current].Key; } }
-		public static bool isPlaying { get { return true; } }
 		public static string persistentDataPath
 		{
 			get
@@ -70,14 +69,12 @@ namespace UnityEngine
 		public static void RegisterPrefab(string path, Func<GameObject> build)
 		{
 			builders[path] = build;
-			loaded.Remove(path);
 		}
 
 		public static Object Load(string path)
 		{
 			Object found;
-			if (loaded.TryGetValue(path, out found) && !Object.IsNull(found)) return found;
-			found = null;
+			if (loaded.TryGetValue(path, out found)) return found;
 			Func<GameObject> build;
 			if (builders.TryGetValue(path, out build))
 			{
@@ -85,14 +82,10 @@ namespace UnityEngine
 				try
 				{
 					GameObject g = build();
-					if (g != null)
-					{
-						if (g.tr.parentTr != null) { g.tr.parentTr.children.Remove(g.tr); g.tr.parentTr = null; }
-						Engine.roots.Remove(g);
-						g.isAsset = true;
-						Engine.assets.Add(g);
-						found = g;
-					}
+					Engine.roots.Remove(g);
+					g.isAsset = true;
+					Engine.assets.Add(g);
+					found = g;
 				}
 				finally { Engine.EndLoading(); }
 			}
@@ -102,10 +95,7 @@ namespace UnityEngine
 				string name = Path.GetFileName(path);
 				if (File.Exists(file + ".png"))
 				{
-					Texture2D tex = new Texture2D(2, 2);
-					tex.LoadImage(File.ReadAllBytes(file + ".png"));
-					tex.name = name;
-					found = tex;
+					found = new Texture2D(2, 2) { name = name };
 				}
 				else if (File.Exists(file + ".txt"))
 					found = new TextAsset(File.ReadAllBytes(file + ".txt")) { name = name };
@@ -113,44 +103,19 @@ namespace UnityEngine
 			if (found != null) loaded[path] = found;
 			return found;
 		}
-		public static Object Load(string path, Type systemTypeInstance)
-		{
-			Object o = Load(path);
-			return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
-		}
-		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 	}
 
-	public class Texture : Object
+	public class Texture2D : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
-	}
-
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-
-		// Reads the size from a PNG header; other data is refused as Unity does.
-		public bool LoadImage(byte[] data)
-		{
-			byte[] sig = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
-			if (data == null || data.Length < 24) return false;
-			for (int i = 0; i < 8; i++) if (data[i] != sig[i]) return false;
-			width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
-			height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-			return true;
-		}
+		public Texture2D(int width, int height) { }
 	}
 
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset() : this(new byte[0]) { }
 		internal TextAsset(byte[] data) { this.data = data; }
 		public byte[] bytes { get { return data; } }
 		public string text { get { return Decode(data); } }
-		public override string ToString() { return text; }
 
 		internal static string Decode(byte[] data)
 		{
@@ -167,29 +132,24 @@ namespace UnityEngine
 		bool playing;
 		public AudioClip clip;
 		public float volume = 1f;
-		public bool loop, mute;
+		public bool loop;
 		public bool isPlaying { get { return playing && clip != null; } }
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
-		public void PlayOneShot(AudioClip clip) { }
 	}
 
 	public class Material : Object
 	{
 		public int renderQueue = 2000;
-		public Texture mainTexture;
 		public Material(string contents) { }
-		public Material(Material source) { renderQueue = source.renderQueue; mainTexture = source.mainTexture; name = source.name; }
+		public Material(Material source) { renderQueue = source.renderQueue; }
 	}
 
 	public class Renderer : Component
 	{
 		Material[] mats = new Material[0];
 		bool instanced;
-		public bool enabled = true;
-		public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); instanced = false; } }
-		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { sharedMaterials = new Material[] { value }; } }
+		public Material[] sharedMaterials { set { mats = (Material[])value.Clone(); instanced = false; } }
 
 		// As in Unity, reading materials gives this renderer its own copies.
 		public Material[] materials
@@ -204,9 +164,7 @@ namespace UnityEngine
 				}
 				return (Material[])mats.Clone();
 			}
-			set { mats = (Material[])value.Clone(); instanced = true; }
 		}
-		public Material material { get { Material[] m = materials; return m.Length > 0 ? m[0] : null; } set { materials = new Material[] { value }; } }
 	}
 
 	public sealed class AssetBundle : Object
@@ -218,14 +176,7 @@ namespace UnityEngine
 		{
 			return destroyed ? null : items.Find(o => o.name == name);
 		}
-		public Object Load(string name, Type type)
-		{
-			return destroyed ? null : items.Find(o => o.name == name && type.IsInstanceOfType(o));
-		}
-		public Object LoadAsset(string name) { return Load(name); }
 		public Object[] LoadAll() { return destroyed ? new Object[0] : items.ToArray(); }
-		public Object[] LoadAll(Type type) { return destroyed ? new Object[0] : items.FindAll(type.IsInstanceOfType).ToArray(); }
-		public bool Contains(string name) { return items.Exists(o => o.name == name); }
 
 		public void Unload(bool unloadAllLoadedObjects)
 		{
@@ -250,10 +201,7 @@ namespace UnityEngine
 						string name = Path.GetFileNameWithoutExtension(e.Name);
 						if (e.Name.EndsWith(".png", StringComparison.OrdinalIgnoreCase))
 						{
-							Texture2D tex = new Texture2D(2, 2);
-							tex.LoadImage(data);
-							tex.name = name;
-							bundle.items.Add(tex);
+							bundle.items.Add(new Texture2D(2, 2) { name = name });
 						}
 						else bundle.items.Add(new TextAsset(data) { name = name });
 					}

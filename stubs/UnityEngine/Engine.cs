@@ -11,7 +11,7 @@ namespace UnityEngine
 	{
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		internal static readonly List<GameObject> assets = new List<GameObject>();
-		internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+		internal static readonly List<GameObject> destroyQueue = new List<GameObject>();
 		internal static readonly List<Routine> routines = new List<Routine>();
 		internal static readonly List<Pending> invokes = new List<Pending>();
 		internal static readonly Stopwatch clock = Stopwatch.StartNew();
@@ -27,17 +27,15 @@ namespace UnityEngine
 		{
 			internal readonly MonoBehaviour owner;
 			internal readonly string name;
-			internal float at;
-			internal readonly float repeat;
-			internal Pending(MonoBehaviour owner, string name, float at, float repeat) { this.owner = owner; this.name = name; this.at = at; this.repeat = repeat; }
+			internal readonly float at;
+			internal Pending(MonoBehaviour owner, string name, float at) { this.owner = owner; this.name = name; this.at = at; }
 		}
 
 		internal sealed class Routine
 		{
 			internal MonoBehaviour owner;
 			internal string name;
-			internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-			internal object wait;
+			internal IEnumerator routine;
 			internal float waitUntil;
 			internal int resumeFrame;
 			internal bool done;
@@ -69,11 +67,10 @@ namespace UnityEngine
 		// An active object by name or path suffix "A/B/C"; "PATH#N" is the N-th match in hierarchy order.
 		internal static GameObject Find(string path)
 		{
-			if (string.IsNullOrEmpty(path)) return null;
 			int nth = 1, hash = path.LastIndexOf('#');
 			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash);
 			else nth = 1;
-			string[] parts = path.Trim('/').Split('/');
+			string[] parts = path.Split('/');
 			foreach (GameObject g in SceneObjects())
 			{
 				if (!g.activeInHierarchy || g.name != parts[parts.Length - 1]) continue;
@@ -84,7 +81,7 @@ namespace UnityEngine
 					t = t.parent;
 					ok = t != null && t.go.name == parts[i];
 				}
-				if (ok && (!path.StartsWith("/") || t.parent == null) && --nth == 0) return g;
+				if (ok && --nth == 0) return g;
 			}
 			return null;
 		}
@@ -93,8 +90,7 @@ namespace UnityEngine
 		{
 			if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Transform)) throw new ArgumentException("Can't add component " + t);
 			foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type need in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (need != null && g.GetComponent(need) == null) AddComponent(g, need);
+				if (g.GetComponent(rc.m_Type0) == null) AddComponent(g, rc.m_Type0);
 			Component c = (Component)Activator.CreateInstance(t, true);
 			c.go = g;
 			c.deferred = loading > 0;
@@ -119,7 +115,7 @@ namespace UnityEngine
 				m.awoken = true;
 				Call(m, "Awake", null, false);
 			}
-			bool on = m.awoken && Live(m) && m.enabled;
+			bool on = m.awoken && Live(m);
 			if (on && !m.enabledCalled)
 			{
 				m.enabledCalled = true;
@@ -176,7 +172,6 @@ namespace UnityEngine
 				ParameterInfo[] ps = mi.GetParameters();
 				if (ps.Length == 0) { if (zero == null) zero = mi; if (!hasArg) return mi; }
 				else if (hasArg && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg))) return mi;
-				else if (!hasArg && zero == null && ps[0].HasDefaultValue) return mi;
 			}
 			return zero;
 		}
@@ -197,11 +192,10 @@ namespace UnityEngine
 				return false;
 			}
 			ParameterInfo[] ps = mi.GetParameters();
-			object[] args = ps.Length == 0 ? null : new object[] { hasArg ? arg : ps[0].DefaultValue };
+			object[] args = ps.Length == 0 ? null : new object[] { arg };
 			try
 			{
-				object result = mi.Invoke(c, args);
-				if (result is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)result, null);
+				mi.Invoke(c, args);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -214,8 +208,7 @@ namespace UnityEngine
 		{
 			bool received = false;
 			List<GameObject> targets = new List<GameObject>();
-			if (direction > 0) AddTree(g, targets);
-			else for (Transform t = g.tr; t != null; t = t.parent) targets.Add(t.go);
+			for (Transform t = g.tr; t != null; t = t.parent) targets.Add(t.go);
 			if (direction == 0) targets.RemoveRange(1, targets.Count - 1);
 			foreach (GameObject target in targets)
 			{
@@ -237,31 +230,20 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + name + "' couldn't be started!");
 				return null;
 			}
-			try
-			{
-				ParameterInfo[] ps = mi.GetParameters();
-				return (IEnumerator)mi.Invoke(m, ps.Length == 0 ? null : new object[] { arg ?? ps[0].DefaultValue });
-			}
-			catch (TargetInvocationException e)
-			{
-				Debug.LogException(e.InnerException ?? e);
-				return null;
-			}
+			return (IEnumerator)mi.Invoke(m, mi.GetParameters().Length == 0 ? null : new object[] { arg });
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator e, string name)
 		{
-			if (e == null) return null;
 			if (owner.go == null || !owner.go.activeInHierarchy || owner.destroyed)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Routine r = new Routine { owner = owner, name = name };
-			r.stack.Push(e);
+			Routine r = new Routine { owner = owner, name = name, routine = e };
 			routines.Add(r);
 			Step(r);
-			return new Coroutine { r = r };
+			return new Coroutine();
 		}
 
 		internal static void StopCoroutines(MonoBehaviour owner, Predicate<Routine> match)
@@ -272,41 +254,26 @@ namespace UnityEngine
 
 		static void Step(Routine r)
 		{
-			while (!r.done)
+			bool moved;
+			try { moved = r.routine.MoveNext(); }
+			catch (Exception ex)
 			{
-				IEnumerator top = r.stack.Peek();
-				bool moved;
-				try { moved = top.MoveNext(); }
-				catch (Exception ex)
-				{
-					Debug.LogException(ex);
-					moved = false;
-					r.stack.Clear();
-				}
-				if (r.done) return;
-				if (!moved)
-				{
-					if (r.stack.Count > 0) r.stack.Pop();
-					if (r.stack.Count == 0) { r.done = true; routines.Remove(r); }
-					continue;
-				}
-				object y = top.Current;
-				if (y is IEnumerator) { r.stack.Push((IEnumerator)y); continue; }
-				r.wait = y;
-				r.resumeFrame = frameCount + 1;
-				if (y is WaitForSeconds) r.waitUntil = time + ((WaitForSeconds)y).seconds;
+				Debug.LogException(ex);
+				moved = false;
+			}
+			if (r.done) return;
+			if (!moved)
+			{
+				r.done = true;
+				routines.Remove(r);
 				return;
 			}
+			object y = r.routine.Current;
+			r.resumeFrame = frameCount + 1;
+			r.waitUntil = y is WaitForSeconds ? time + ((WaitForSeconds)y).seconds : 0f;
 		}
 
-		static bool Ready(Routine r)
-		{
-			if (frameCount < r.resumeFrame) return false;
-			if (r.wait is WaitForSeconds) return time >= r.waitUntil;
-			if (r.wait is Coroutine) return ((Coroutine)r.wait).r == null || ((Coroutine)r.wait).r.done;
-			if (r.wait is WWW) return ((WWW)r.wait).isDone;
-			return true;
-		}
+		static bool Ready(Routine r) { return frameCount >= r.resumeFrame && time >= r.waitUntil; }
 
 		// ---- frames ----
 
@@ -342,15 +309,11 @@ namespace UnityEngine
 			foreach (Pending p in invokes.ToArray())
 			{
 				if (p.at > time) continue;
-				if (p.repeat > 0) p.at += p.repeat; else invokes.Remove(p);
-				if (p.owner.destroyed || p.owner.go == null) { invokes.Remove(p); continue; }
-				if (Pick(p.owner, p.name, null, false) == null || Pick(p.owner, p.name, null, false).GetParameters().Length > 0)
+				invokes.Remove(p);
+				if (!Call(p.owner, p.name, null, false))
 					Debug.LogError("Trying to Invoke method: " + p.owner.GetType().Name + "." + p.name + " couldn't be called.");
-				else Call(p.owner, p.name, null, false);
 			}
 			objs = SceneObjects();
-			foreach (MonoBehaviour m in Behaviours(objs))
-				if (m.started && m.enabledCalled && Live(m)) Call(m, "LateUpdate", null, false);
 			GUI.items = new List<string>();
 			GUI.pressUsed = false;
 			foreach (MonoBehaviour m in Behaviours(objs))
@@ -362,12 +325,11 @@ namespace UnityEngine
 
 		static void EndOfFrame()
 		{
-			for (int guard = 0; guard < 100; guard++)
+			while (destroyQueue.Count > 0)
 			{
-				List<KeyValuePair<Object, float>> due = destroyQueue.FindAll(p => p.Value <= time);
-				if (due.Count == 0) break;
-				destroyQueue.RemoveAll(p => p.Value <= time);
-				foreach (KeyValuePair<Object, float> p in due) DestroyNow(p.Key);
+				GameObject[] due = destroyQueue.ToArray();
+				destroyQueue.Clear();
+				foreach (GameObject g in due) DestroyNow(g);
 			}
 			if (pendingLevel >= 0)
 			{
@@ -377,31 +339,17 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void DestroyNow(Object o)
+		internal static void DestroyNow(GameObject g)
 		{
-			if ((object)o == null || o.destroyed) return;
-			GameObject g = o as GameObject;
-			if (g != null)
-			{
-				List<GameObject> tree = new List<GameObject>();
-				AddTree(g, tree);
-				foreach (GameObject x in tree)
-					foreach (Component c in x.comps.ToArray()) Retire(c);
-				if (g.tr.parentTr != null) g.tr.parentTr.children.RemoveAll(t => ReferenceEquals(t, g.tr));
-				roots.RemoveAll(x => ReferenceEquals(x, g));
-				assets.RemoveAll(x => ReferenceEquals(x, g));
-				foreach (GameObject x in tree) x.destroyed = true;
-				return;
-			}
-			Component comp = o as Component;
-			if (comp != null)
-			{
-				if (comp is Transform) { Debug.LogError("Destroying the Transform component is not permitted."); return; }
-				Retire(comp);
-				if (comp.go != null) comp.go.comps.RemoveAll(x => ReferenceEquals(x, comp));
-				return;
-			}
-			o.destroyed = true;
+			if (g.destroyed) return;
+			List<GameObject> tree = new List<GameObject>();
+			AddTree(g, tree);
+			foreach (GameObject x in tree)
+				foreach (Component c in x.comps.ToArray()) Retire(c);
+			if (g.tr.parentTr != null) g.tr.parentTr.children.RemoveAll(t => ReferenceEquals(t, g.tr));
+			roots.RemoveAll(x => ReferenceEquals(x, g));
+			assets.RemoveAll(x => ReferenceEquals(x, g));
+			foreach (GameObject x in tree) x.destroyed = true;
 		}
 
 		static void Retire(Component c)
@@ -448,14 +396,7 @@ namespace UnityEngine
 
 		internal static Object Instantiate(Object original)
 		{
-			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject src = original is Component ? ((Component)original).go : original as GameObject;
-			if (src == null)
-			{
-				Object copy = (Object)CloneShallow(original);
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
+			GameObject src = (GameObject)original;
 			Dictionary<object, object> map = new Dictionary<object, object>();
 			List<GameObject> tree = new List<GameObject>();
 			AddTree(src, tree);
@@ -466,8 +407,6 @@ namespace UnityEngine
 				{
 					GameObject c = new GameObject(g.name);
 					c.selfActive = g.selfActive;
-					c.tag = g.tag;
-					c.layer = g.layer;
 					map[g] = c;
 					map[g.tr] = c.tr;
 					c.tr.localPosition = g.tr.localPosition;
@@ -505,7 +444,6 @@ namespace UnityEngine
 			for (Type t = from.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (!f.IsInitOnly || !(from is Object)) f.SetValue(to, CopyValue(f.GetValue(from), map));
-			if (from is Behaviour) ((Behaviour)to).enabled = ((Behaviour)from).enabled;
 		}
 
 		// Object refs into the copied tree are re-pointed; arrays, lists and [Serializable] classes are copied.
@@ -541,7 +479,5 @@ namespace UnityEngine
 			}
 			return v;
 		}
-
-		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 	}
 }

@@ -65,7 +65,6 @@ namespace UnityEngine
 		public bool isDone { get { return done; } }
 		public float progress { get { return done ? 1f : 0f; } }
 		public string error { get { return done ? err : null; } }
-		public byte[] bytes { get { return done ? data : null; } }
 		public string text { get { return done ? TextAsset.Decode(data) ?? "" : null; } }
 
 		public AssetBundle assetBundle
@@ -93,15 +92,15 @@ namespace UnityEngine
 			string key = version + "|" + url;
 			byte[] cached;
 			lock (Caching.store)
-				if (Caching.enabled && Caching.store.TryGetValue(key, out cached)) return new WWW(url, cached);
-			return new WWW(url, Caching.enabled ? key : null);
+				if (Caching.store.TryGetValue(key, out cached)) return new WWW(url, cached);
+			return new WWW(url, key);
 		}
 	}
 
 	public static class Caching
 	{
 		internal static readonly Dictionary<string, byte[]> store = new Dictionary<string, byte[]>();
-		public static bool enabled { get; set; } = true;
+		public static bool enabled { get { return true; } }
 		public static bool ready { get { return true; } }
 		public static bool CleanCache()
 		{

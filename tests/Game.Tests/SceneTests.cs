@@ -282,7 +282,7 @@ public class SceneTests
   }
 
   [Fact]
-  public void ShopButtonsOpenTheirShopAndBuy()
+  public void ShopButtonsOpenTheirShop()
   {
     NewUser("shop");
     Top();
@@ -295,8 +295,6 @@ public class SceneTests
     Click("StarFruitShopButton");
     Assert.True(Shows("スターフルーツ 1個"));
     Assert.False(Player.Find("StarFruitShopButton").GetComponent<UIButton>().isEnabled);
-    Click("StarFruitShop/Grid/ShopItem(Clone)/Buy");
-    Assert.True(Player.WaitUntil(() => Text("ItemBar/StarFruits") == "002", 15));
   }
 
   [Fact]

@@ -16,7 +16,7 @@ public static class World
   static readonly object gate = new object();
   static bool booted;
 
-  /// <summary>The server stand-in's state (FailNext, Shift).</summary>
+  /// <summary>The server stand-in's state (FailNext).</summary>
   public static ApiServer.Store Server { get; private set; }
 
   public static void Boot()

@@ -8,7 +8,6 @@ namespace App.Data
   public class AsyncResult
   {
     public bool Success { get; private set; }
-    public ErrorCode ErrorCode { get; private set; }
     public ErrorHandleType ErrorHandleType { get; private set; }
     public string Message { get; private set; }
 
@@ -21,7 +20,6 @@ namespace App.Data
     public AsyncResult(ErrorCode code, ErrorHandleType handleType, string message)
     {
       Success = code == ErrorCode.NoError;
-      ErrorCode = code;
       ErrorHandleType = handleType;
       Message = message;
     }

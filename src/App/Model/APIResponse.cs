@@ -22,13 +22,9 @@ namespace App.Model
       { ErrorCode.ServerTimeout, ErrorHandleType.Retryable },
       { ErrorCode.InparsableResponse, ErrorHandleType.Retryable },
       { ErrorCode.ApiLoadError, ErrorHandleType.Retryable },
-      { ErrorCode.NoParseMethod, ErrorHandleType.Fatal },
       { ErrorCode.InvalidRequest, ErrorHandleType.Interruption },
       { ErrorCode.InvalidUser, ErrorHandleType.GoToRegistration },
-      { ErrorCode.AssetBundleInvalidResponse, ErrorHandleType.Fatal },
       { ErrorCode.AssetBundleLoadError, ErrorHandleType.Retryable },
-      { ErrorCode.AssetBundleEmpty, ErrorHandleType.Fatal },
-      { ErrorCode.FailedToGetKeyFile, ErrorHandleType.Fatal },
       { ErrorCode.UrlNotFound, ErrorHandleType.Retryable },
       { ErrorCode.InternalServerError, ErrorHandleType.Retryable },
       { ErrorCode.UnderMaintenance, ErrorHandleType.QuitApplication },
@@ -38,9 +34,7 @@ namespace App.Model
       { ErrorCode.InAppPurchaseCanceled, ErrorHandleType.Interruption },
       { ErrorCode.AlreadyBought, ErrorHandleType.Interruption },
       { ErrorCode.DataLocked, ErrorHandleType.Interruption },
-      { ErrorCode.RuntimeError, ErrorHandleType.Fatal },
       { ErrorCode.AppBroken, ErrorHandleType.QuitApplication },
-      { ErrorCode.Undefined, ErrorHandleType.Fatal },
     };
 
     public bool Success { get; private set; }
@@ -173,7 +167,7 @@ namespace App.Model
       APICache.SetWithId(writer.ToString(), cacheId, key);
     }
 
-    public static ErrorHandleType HandleTypeOf(ErrorCode code)
+    private static ErrorHandleType HandleTypeOf(ErrorCode code)
     {
       ErrorHandleType handleType;
       return HandleTypes.TryGetValue(code, out handleType) ? handleType : ErrorHandleType.Fatal;
