@@ -72,16 +72,6 @@ public class InterfaceTests
     Assert.True(Player.Click("MessageBox/OK"));
   }
 
-  static void SignUp(string nickname)
-  {
-    World.Boot();
-    Player.Start("Agreement");
-    bool done = false;
-    Session.Clear();
-    NorridorApi.Instance.Register(r => done = r.Success, "", nickname, false);
-    Assert.True(Player.WaitUntil(() => done, 15));
-  }
-
   [Fact]
   public void ErrorBoxDoesWhatItsHandleTypeSays()
   {
@@ -171,7 +161,7 @@ public class InterfaceTests
   [Fact]
   public void ShopListsBuysAndRetriesPurchases()
   {
-    SignUp("shopper");
+    World.NewUser("shopper");
     InAppPurchaseManager.ResetForTests();
     Player.Start("Top");
     Assert.True(Shows("StarFruits: 001"));
@@ -228,7 +218,7 @@ public class InterfaceTests
   [Fact]
   public void SoundsPlayOnTheSharedPlayer()
   {
-    SignUp("listener");
+    World.NewUser("listener");
     Player.Start("Top");
     AudioSourceManage player = null;
     Assert.True(Player.WaitUntil(() => (player = Object.FindObjectOfType<AudioSourceManage>()) != null, 5));

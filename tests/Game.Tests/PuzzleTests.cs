@@ -18,13 +18,8 @@ public class PuzzleTests
   // A new user (5 cherries, 1 star fruit, 1 miracle fruit), registered from a scene that sends nothing.
   static GamePlay Begin(int starFruits = 0)
   {
-    World.Boot();
     GamePlay.Seed = 3;
-    Session.Clear();
-    Player.Start("Agreement");
-    bool registered = false;
-    NorridorApi.Instance.Register(r => registered = r.Success, "", "puzzler", false);
-    Assert.True(Player.WaitUntil(() => registered, 15));
+    World.NewUser("puzzler");
     return Enter(starFruits);
   }
 

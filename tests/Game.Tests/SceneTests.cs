@@ -34,17 +34,6 @@ public class SceneTests
 
   static string SubText(string item, string child) { return Sub(item, child).GetComponent<UILabel>().text; }
 
-  // A new registered user, with the world reset.
-  static void NewUser(string nickname)
-  {
-    World.Boot();
-    Session.Clear();
-    Player.Start("Agreement");
-    bool done = false;
-    NorridorApi.Instance.Register(r => done = r.Success, "", nickname, false);
-    Assert.True(Player.WaitUntil(() => done, 15));
-  }
-
   // Top in its title view, once the start-up chain has filled it.
   static void Top()
   {
@@ -83,7 +72,7 @@ public class SceneTests
       Click("StartButton");
       Scene("Introduction");
 
-      NewUser("news");
+      World.NewUser("news");
       Player.Start("News");
       Assert.True(Shows("web page お知らせ"));
       Click("StartButton");
@@ -164,7 +153,7 @@ public class SceneTests
   [Fact]
   public void TopStartUpShowsUserFruitsGaugeAndTitles()
   {
-    NewUser("top");
+    World.NewUser("top");
     Top();
     Assert.Equal("top", Text("UserName"));
     Assert.Equal("001", Text("ItemBar/StarFruits"));
@@ -192,7 +181,7 @@ public class SceneTests
   [Fact]
   public void TopSideMenuGenresSortBarAndTitle()
   {
-    NewUser("navi");
+    World.NewUser("navi");
     Top();
     Click("MenuButton");
     Assert.True(Active("SideMenu"));
@@ -237,7 +226,7 @@ public class SceneTests
   [Fact]
   public void MessagesListAndDetail()
   {
-    NewUser("mail");
+    World.NewUser("mail");
     Top();
     Menu("MessageButton");
     Assert.True(Shows("Date#1: 2024/04/01"));
@@ -259,7 +248,7 @@ public class SceneTests
   [Fact]
   public void SettingsPagesAndInquiryMail()
   {
-    NewUser("せってい");
+    World.NewUser("せってい");
     Top();
     Menu("SettingButton");
     Assert.True(Shows("Nickname: せってい"));
@@ -284,7 +273,7 @@ public class SceneTests
   [Fact]
   public void ShopButtonsOpenTheirShop()
   {
-    NewUser("shop");
+    World.NewUser("shop");
     Top();
     Click("CherryShopButton");
     Assert.True(Shows("チェリー 5個"));
@@ -300,7 +289,7 @@ public class SceneTests
   [Fact]
   public void MyGalleryFromTheSideMenuTogglesHeaderAndFooter()
   {
-    NewUser("gallery");
+    World.NewUser("gallery");
     Top();
     Menu("GalleryButton");
     Scene("MyGallery");
@@ -361,7 +350,7 @@ public class SceneTests
   [Fact]
   public void CharacterSelectShowsTitleAndStepsThroughCharacters()
   {
-    NewUser("chara");
+    World.NewUser("chara");
     Characters();
     Assert.Equal("さくら坂の約束", Text("Title"));
     Assert.Equal("桜並木の坂道で交わした約束。\n春の学園恋愛アドベンチャー。", Text("Description"));
@@ -404,7 +393,7 @@ public class SceneTests
   [Fact]
   public void ItemStageSelectListsStagesAndStartsThePuzzle()
   {
-    NewUser("stage");
+    World.NewUser("stage");
     Characters();
     Click("PlayButton");
     Scene("ItemStageSelect");
@@ -463,7 +452,7 @@ public class SceneTests
   [Fact]
   public void GameResultClearAndFailure()
   {
-    NewUser("result");
+    World.NewUser("result");
     Result(1, true);
     GameResultController c = Player.Find("GameResult").GetComponent<GameResultController>();
     Assert.True(Shows("animation playing, picture gameEndAnimation/LWF/gameEndAnimation/gazou = game_101_original"));

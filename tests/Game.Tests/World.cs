@@ -40,4 +40,15 @@ public static class World
       booted = true;
     }
   }
+
+  /// <summary>A new registered user, with the world reset, from a scene that sends nothing.</summary>
+  public static void NewUser(string nickname)
+  {
+    Boot();
+    App.Model.Session.Clear();
+    UnityEngine.Player.Start("Agreement");
+    bool done = false;
+    App.Data.NorridorApi.Instance.Register(r => done = r.Success, "", nickname, false);
+    Assert.True(UnityEngine.Player.WaitUntil(() => done, 15));
+  }
 }
