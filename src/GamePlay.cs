@@ -187,7 +187,7 @@ public class GamePlay : MonoBehaviour
 			grid.Collapse(lines);
 			lines = grid.FindLines();
 		}
-		if (!grid.FindSwap(false, out _, out _, out _, out _))
+		if (!grid.FindSwap(out _, out _, out _, out _))
 		{
 			grid.Fill();
 		}

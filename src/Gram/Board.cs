@@ -29,22 +29,6 @@ namespace Gram
 			return Math.Abs(r1 - r2) + Math.Abs(c1 - c2) == 1;
 		}
 
-		public int IceCount
-		{
-			get
-			{
-				int n = 0;
-				foreach (var s in squares)
-				{
-					if (s == SquareType.block)
-					{
-						n++;
-					}
-				}
-				return n;
-			}
-		}
-
 		/// <summary>
 		/// Fills every cell with a random colour that makes no line, until some swap makes one.
 		/// </summary>
@@ -64,7 +48,7 @@ namespace Gram
 					}
 				}
 			}
-			while (!FindSwap(false, out _, out _, out _, out _));
+			while (!FindSwap(out _, out _, out _, out _));
 		}
 
 		ItemType RandomItem()
@@ -182,9 +166,9 @@ namespace Gram
 		}
 
 		/// <summary>
-		/// A swap of neighbours that makes a line (with onIce: a line over ice); false when none.
+		/// A swap of neighbours that makes a line; false when none.
 		/// </summary>
-		public bool FindSwap(bool onIce, out int r1, out int c1, out int r2, out int c2)
+		public bool FindSwap(out int r1, out int c1, out int r2, out int c2)
 		{
 			for (r1 = 0; r1 < Size; r1++)
 			{
@@ -201,7 +185,7 @@ namespace Gram
 						Swap(r1, c1, r2, c2);
 						var lines = FindLines();
 						Swap(r1, c1, r2, c2);
-						if (Any(lines) && (!onIce || CoversIce(lines)))
+						if (Any(lines))
 						{
 							return true;
 						}
@@ -209,21 +193,6 @@ namespace Gram
 				}
 			}
 			r1 = c1 = r2 = c2 = -1;
-			return false;
-		}
-
-		bool CoversIce(bool[,] marked)
-		{
-			for (int r = 0; r < Size; r++)
-			{
-				for (int c = 0; c < Size; c++)
-				{
-					if (marked[r, c] && squares[r, c] == SquareType.block)
-					{
-						return true;
-					}
-				}
-			}
 			return false;
 		}
 	}

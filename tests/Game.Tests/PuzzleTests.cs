@@ -1,3 +1,4 @@
+using System.Linq;
 using App.Data;
 using App.Model;
 using Gram;
@@ -50,15 +51,41 @@ public class PuzzleTests
     Assert.True(Player.Click("Board/" + r2 + "_" + c2));
   }
 
-  // Plays a swap that makes a line, over ice when there is one.
-  static void SwapLine(GamePlay play, bool onIce = true)
+  // The first swap of neighbours that makes a line (over ice when asked), or null.
+  static int[] LineSwap(Board grid, bool onIce)
   {
-    int r1, c1, r2, c2;
-    if (!onIce || !play.grid.FindSwap(true, out r1, out c1, out r2, out c2))
+    for (int r = 0; r < Board.Size; r++)
     {
-      Assert.True(play.grid.FindSwap(false, out r1, out c1, out r2, out c2));
+      for (int c = 0; c < Board.Size; c++)
+      {
+        for (int d = 0; d < 2; d++)
+        {
+          int r2 = r + d, c2 = c + 1 - d;
+          if (r2 == Board.Size || c2 == Board.Size)
+          {
+            continue;
+          }
+          grid.Swap(r, c, r2, c2);
+          bool[,] lines = grid.FindLines();
+          grid.Swap(r, c, r2, c2);
+          bool ice = Enumerable.Range(0, Board.Size * Board.Size)
+            .Any(i => lines[i / Board.Size, i % Board.Size] && grid.squares[i / Board.Size, i % Board.Size] == SquareType.block);
+          if (Board.Any(lines) && (!onIce || ice))
+          {
+            return new[] { r, c, r2, c2 };
+          }
+        }
+      }
     }
-    Swap(r1, c1, r2, c2);
+    return null;
+  }
+
+  // Plays a swap that makes a line, over ice when there is one.
+  internal static void SwapLine(GamePlay play, bool onIce = true)
+  {
+    int[] s = (onIce ? LineSwap(play.grid, true) : null) ?? LineSwap(play.grid, false);
+    Assert.NotNull(s);
+    Swap(s[0], s[1], s[2], s[3]);
   }
 
   static bool SceneIs(string name)
@@ -140,11 +167,11 @@ public class PuzzleTests
     }
     Assert.True(swappedBack);
 
-    Assert.True(grid.FindSwap(true, out _, out _, out _, out _));
+    Assert.NotNull(LineSwap(grid, true));
     SwapLine(play);
     Assert.Equal(7, play.movesLeft);
     Assert.True(play.iceBroken > 0);
-    Assert.Equal(3 - play.iceBroken, grid.IceCount);
+    Assert.Equal(3 - play.iceBroken, grid.squares.Cast<SquareType>().Count(q => q == SquareType.block));
     Assert.Contains("Progress: 氷 " + play.iceBroken + "/3", Player.Screen());
 
     // Seconds run down in Update.

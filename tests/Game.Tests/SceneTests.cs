@@ -508,15 +508,9 @@ public class SceneTests
     Scene("PazzleMain");
     GamePlay play = Player.Find("GamePlay").GetComponent<GamePlay>();
     Assert.True(Player.WaitUntil(() => play.state == GameState.Playing, 15));
-    for (int i = 0; i < 50 && play.state == GameState.Playing; i++)
+    while (play.state == GameState.Playing)
     {
-      int r1, c1, r2, c2;
-      if (!play.grid.FindSwap(true, out r1, out c1, out r2, out c2))
-      {
-        Assert.True(play.grid.FindSwap(false, out r1, out c1, out r2, out c2));
-      }
-      Click("Board/" + r1 + "_" + c1);
-      Click("Board/" + r2 + "_" + c2);
+      PuzzleTests.SwapLine(play);
     }
     Assert.Equal(GameState.GameClear, play.state);
     Scene("GameResult");
