@@ -60,6 +60,8 @@ public static partial class Startup
 		box.centerButtonLabel = box.okButton.GetComponentInChildren<UILabel>();
 		box.yesButton = CommonParts.Button(boxObject, "Yes", "YES", box, "OnYes");
 		box.noButton = CommonParts.Button(boxObject, "No", "NO", box, "OnNo");
+		// Its full-screen background takes every touch outside the box.
+		CommonParts.Child(boxObject, "Background").AddComponent<BoxCollider>().size = new Vector3(Screen.width, Screen.height);
 		boxObject.SetActive(false);
 
 		new GameObject("NorridorApi").AddComponent<NorridorApi>();

@@ -42,6 +42,15 @@ public class UIScrollView : MonoBehaviour
 	public OnDragNotification onStoppedMoving;
 
 	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
+
+	// The player's drag: the panel follows the finger by dx, and stops where it is released.
+	private void OnPlayerDrag(float dx)
+	{
+		if (onDragStarted != null) onDragStarted();
+		Transform t = panel.cachedTransform;
+		t.localPosition = new Vector3(t.localPosition.x + dx, t.localPosition.y, t.localPosition.z);
+		if (onStoppedMoving != null) onStoppedMoving();
+	}
 }
 
 public class SpringPanel : MonoBehaviour

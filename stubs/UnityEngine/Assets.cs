@@ -129,13 +129,21 @@ namespace UnityEngine
 
 	public sealed class AudioSource : Behaviour
 	{
-		bool playing;
+		bool playing, heard;
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
 		public bool isPlaying { get { return playing && clip != null; } }
-		public void Play() { playing = true; }
+		public void Play() { playing = true; heard = false; }
 		public void Stop() { playing = false; }
+
+		// No sound here: the screen shows a looping clip while it plays, a one-shot once.
+		internal override string Describe()
+		{
+			if (!isPlaying || (!loop && heard)) return null;
+			heard = true;
+			return "sound: " + clip.name + (loop ? " (loop)" : "");
+		}
 	}
 
 	public class Material : Object

@@ -114,6 +114,8 @@ namespace UnityEngine
 			{
 				m.awoken = true;
 				Call(m, "Awake", null, false);
+				// As Unity does while an object starts.
+				Call(m, "OnApplicationPause", false, true);
 			}
 			bool on = m.awoken && Live(m);
 			if (on && !m.enabledCalled)

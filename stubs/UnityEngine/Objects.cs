@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Object, GameObject, Component, Transform, Behaviour, MonoBehaviour.
+// Stand-in for the Unity engine (UnityEngine): Object, GameObject, Component, Transform, Behaviour, MonoBehaviour, BoxCollider.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -203,6 +203,12 @@ namespace UnityEngine
 	}
 
 	public class Behaviour : Component { }
+
+	// The player gives a touch to the topmost collider's object (Player.Target).
+	public class BoxCollider : Component
+	{
+		public Vector3 size = Vector3.one;
+	}
 
 	public class MonoBehaviour : Behaviour
 	{

@@ -67,6 +67,12 @@ namespace UnityEngine
 				Refuse(command + " " + path + ": no active object of that name");
 				return null;
 			}
+			GameObject cover = Cover(g);
+			if (cover != null)
+			{
+				Refuse(command + " " + path + ": " + cover.tr.parent.go.name + " takes the touch");
+				return null;
+			}
 			foreach (Component c in g.comps.ToArray())
 				if (!c.destroyed && !c.AcceptsInput())
 				{
@@ -74,6 +80,21 @@ namespace UnityEngine
 					return null;
 				}
 			return g;
+		}
+
+		// NGUI sends a touch to the topmost collider. A full-screen one (a shown box's background)
+		// lies over all but the box it backs, its parent, whose own parts lie over it.
+		static GameObject Cover(GameObject target)
+		{
+			foreach (GameObject g in Engine.SceneObjects())
+			{
+				BoxCollider c = g.GetComponent<BoxCollider>();
+				if (c == null || !g.activeInHierarchy || g.tr.parent == null || c.size.x < UnityEngine.Screen.width || c.size.y < UnityEngine.Screen.height) continue;
+				Transform t = target.tr;
+				while (t != null && t != g.tr.parent) t = t.parent;
+				if (t == null) return g;
+			}
+			return null;
 		}
 
 		static void Refuse(string why) { Console.Out.WriteLine("refused: " + why); }
@@ -94,18 +115,31 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static bool Type(string path, string text)
+		public static bool Type(string path, string text) { return Send("type", path, "OnPlayerType", text ?? "", "nothing to type into"); }
+
+		/// <summary>Drags the scroll view at path by dx and releases it.</summary>
+		public static bool Drag(string path, float dx) { return Send("drag", path, "OnPlayerDrag", dx, "nothing to drag"); }
+
+		static bool Send(string command, string path, string message, object arg, string none)
 		{
-			GameObject g = Target("type", path);
+			GameObject g = Target(command, path);
 			if (g == null) return false;
-			if (!g.comps.Exists(c => c is MonoBehaviour && Engine.HasMethod(c, "OnPlayerType")))
+			if (!g.comps.Exists(c => c is MonoBehaviour && Engine.HasMethod(c, message)))
 			{
-				Refuse("type " + path + ": nothing to type into");
+				Refuse(command + " " + path + ": " + none);
 				return false;
 			}
-			g.SendMessage("OnPlayerType", text ?? "", SendMessageOptions.DontRequireReceiver);
+			g.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 			Frames(3);
 			return true;
+		}
+
+		/// <summary>The app goes to the background (true) or comes back (false), as Unity tells every active object.</summary>
+		public static void Pause(bool paused)
+		{
+			foreach (GameObject g in Engine.SceneObjects())
+				if (g.activeInHierarchy) g.SendMessage("OnApplicationPause", paused, SendMessageOptions.DontRequireReceiver);
+			Frames(3);
 		}
 
 		/// <summary>Presses the GUI button with this text during the next OnGUI pass.</summary>
@@ -179,7 +213,7 @@ namespace UnityEngine
 			string scene = BaseConfig.StartSceneName;
 			for (int i = 0; i + 1 < args.Length; i++)
 				if (args[i] == "--scene") scene = args[i + 1];
-			Console.Out.WriteLine("commands: click PATH | type PATH TEXT | toggle PATH | gui TEXT | wait SECONDS | show | quit");
+			Console.Out.WriteLine("commands: click PATH | type PATH TEXT | toggle PATH | drag PATH DX | gui TEXT | pause | resume | wait SECONDS | show | quit");
 			try { Start(scene); }
 			catch (ArgumentException e)
 			{
@@ -233,6 +267,14 @@ namespace UnityEngine
 				case "click": Click(Unquote(rest)); break;
 				case "toggle": Toggle(Unquote(rest)); break;
 				case "gui": Gui(rest); break;
+				case "pause": Pause(true); break;
+				case "resume": Pause(false); break;
+				case "drag":
+					int d = rest.LastIndexOf(' ');
+					float dx;
+					if (d > 0 && float.TryParse(rest.Substring(d + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out dx)) Drag(Unquote(rest.Substring(0, d).Trim()), dx);
+					else Refuse("drag " + rest + ": give PATH and DX");
+					break;
 				case "type":
 					string path, text;
 					if (rest.StartsWith("\""))

@@ -102,9 +102,8 @@ public class SceneTests
     Assert.Equal(1f, Player.Find("Paging/1_dot").transform.localScale.x);
     Assert.Equal(0.8f, Player.Find("Paging/2_dot").transform.localScale.x);
     // A drag that stops on page 2.
-    IntroductionPageScrollView pages = Player.Find("ScrollView").GetComponent<IntroductionPageScrollView>();
-    pages.page = 2;
-    pages.scrollView.onStoppedMoving();
+    Player.Find("ScrollView").GetComponent<IntroductionPageScrollView>().page = 2;
+    Assert.True(Player.Drag("ScrollView", -640));
     Assert.Equal(0.8f, Player.Find("Paging/1_dot").transform.localScale.x);
     Assert.Equal(1f, Player.Find("Paging/2_dot").transform.localScale.x);
     Click("StartButton");
@@ -128,6 +127,7 @@ public class SceneTests
     Player.Start("Registration");
     Click("RegisterButton");
     Assert.True(Shows(Localization.Get("error_nickname_empty")));
+    Assert.False(Player.Click("RegisterButton"));
     Click("OK");
     Assert.True(Player.Type("NicknameInput", "   "));
     Click("RegisterButton");
@@ -159,6 +159,7 @@ public class SceneTests
     Assert.Equal("001", Text("ItemBar/StarFruits"));
     Assert.Equal("001", Text("ItemBar/MiracleFruits"));
     Assert.Equal("000", Text("Cherry/RecoveryTime"));
+    Assert.Contains("BGM: sound: bgm (loop)", Player.Screen());
     for (int i = 1; i <= 5; i++)
     {
       Assert.True(Active("Cherry/Cherry" + i));
@@ -325,17 +326,19 @@ public class SceneTests
     Session.Clear();
     eeafPlugin.Reported.Clear();
     Player.Start("Agreement");
-    Assert.Equal(new[] { "ADINIT", "CPI", "DAU" }, eeafPlugin.Reported.ConvertAll(l => l.Split(' ')[0]).ToArray());
+    Assert.Equal(new[] { "ADINIT", "CPI", "DAU", "DAU" }, eeafPlugin.Reported.ConvertAll(l => l.Split(' ')[0]).ToArray());
     StaminaManager stamina = StaminaManager.Instance;
     Click("AgreeButton");
     Scene("Registration");
-    Assert.Equal(3, eeafPlugin.Reported.Count);
+    Assert.Equal(4, eeafPlugin.Reported.Count);
     Assert.Same(stamina, StaminaManager.Instance);
     Assert.True(stamina.gameObject.activeInHierarchy);
-    Player.Find("EeafManager").SendMessage("OnApplicationPause", false);
-    Assert.Equal("DAU", eeafPlugin.Reported[3].Split(' ')[0]);
+    Player.Pause(true);
+    Player.Pause(false);
+    Assert.Equal(5, eeafPlugin.Reported.Count);
+    Assert.Equal("DAU", eeafPlugin.Reported[4].Split(' ')[0]);
     Player.Start("Agreement");
-    Assert.DoesNotContain("ADINIT", eeafPlugin.Reported.GetRange(4, eeafPlugin.Reported.Count - 4));
+    Assert.DoesNotContain("ADINIT", eeafPlugin.Reported.GetRange(5, eeafPlugin.Reported.Count - 5));
   }
 
   // Opens CharacterSelect on the first title (three characters) from Top.
@@ -370,9 +373,7 @@ public class SceneTests
     Assert.True(Shows("Name: 春野さくら"));
     Assert.False(Player.Find("PrevButton").GetComponent<UIButton>().isEnabled);
     // A drag that stops on the second page.
-    GameObject scroll = Player.Find("ScrollView");
-    scroll.transform.localPosition = new Vector3(128, 0, 0);
-    scroll.GetComponent<UIScrollView>().onStoppedMoving();
+    Assert.True(Player.Drag("ScrollView", -128));
     Assert.Equal("桐島しおり", Text("NameBox/Name"));
     Assert.True(Player.Find("PrevButton").GetComponent<UIButton>().isEnabled);
     Click("PrevButton");
@@ -413,8 +414,11 @@ public class SceneTests
     Assert.NotEqual(ScreenOrientation.AutoRotation, Screen.orientation);
     Assert.True(Player.WaitUntil(() => Active("StarFruitToggle"), 15));
     Assert.True(Player.Toggle("StarFruitToggle"));
+    AudioSource bgm = UnityEngine.Object.FindObjectOfType<AudioSourceManage>().bgmAudioSource;
+    Assert.True(bgm.isPlaying);
     Click("PlayButton");
     Scene("PazzleMain");
+    Assert.False(bgm.isPlaying);
     Assert.Equal(1, GameDataTransfer.Instance.starFruits);
     Assert.Equal(1, GameDataTransfer.Instance.playGame.stage_id);
 
@@ -430,6 +434,7 @@ public class SceneTests
     Assert.True(Shows("Status_en: PLAY!"));
     Click("PlayButton");
     Assert.True(Shows("チェリーが足りません"));
+    Click("OK");
     Click("BackButton");
     Scene("CharacterSelect");
     Assert.True(Shows("Title: さくら坂の約束"));
@@ -454,10 +459,11 @@ public class SceneTests
   {
     World.NewUser("result");
     Result(1, true);
+    string sounds = Player.Screen();
+    Assert.Contains("Sound: sound: game_clear", sounds);
+    Assert.Contains("ClearBGM: sound: clear_bgm (loop)", sounds);
     GameResultController c = Player.Find("GameResult").GetComponent<GameResultController>();
     Assert.True(Shows("animation playing, picture gameEndAnimation/LWF/gameEndAnimation/gazou = game_101_original"));
-    Assert.True(c.audioSource.isPlaying && c.audioSource.clip.name == "game_clear");
-    Assert.True(c.audioSource_clearBGM.isPlaying);
     Assert.Equal(3000, c.LWFObject.GetComponent<Renderer>().materials[0].renderQueue);
     Assert.False(Active("MainUI"));
     Assert.Contains(eeafPlugin.Reported, l => l.StartsWith("CPA") && l.Contains("point=3"));
@@ -524,7 +530,7 @@ public class SceneTests
     Assert.True(Active("Cherry/Cherry4"));
     Click("StageItem(Clone)#1");
     Assert.Equal("1", Text("StageNumber"));
-    Assert.True(UnityEngine.Object.FindObjectOfType<AudioSourceManage>().seAudioSource.isPlaying);
+    Assert.Contains("SE: sound: button", Player.Screen());
     Click("BackButton");
     Scene("CharacterSelect");
     Assert.True(Shows("Name: 春野さくら"));
