@@ -1,5 +1,4 @@
-// Stand-in for the game's API server: image bundles (zip with one blank PNG) and the encrypted bundle key.
-using System.Buffers.Binary;
+// Stand-in for the game's API server: image bundles (zip with one blank placeholder PNG) and the encrypted bundle key.
 using System.IO.Compression;
 using System.Security.Cryptography;
 using System.Text;
@@ -8,7 +7,19 @@ namespace ApiServer;
 
 public static class Bundle
 {
-    static readonly byte[] BlankPng = MakePng(4, 4);
+    /// <summary>
+    /// A blank placeholder PNG, 1x1 (the bytes of src/Resources/Textures/CharacterSelect/chracterDefault_pop.png);
+    /// the engine stand-in makes the texture from the entry's name, so nothing decodes it.
+    /// </summary>
+    static readonly byte[] BlankPng =
+    [
+        0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0x00, 0x00, 0x00, 0x0D,
+        0x49, 0x48, 0x44, 0x52, 0x00, 0x00, 0x00, 0x01, 0x00, 0x00, 0x00, 0x01,
+        0x08, 0x06, 0x00, 0x00, 0x00, 0x1F, 0x15, 0xC4, 0x89, 0x00, 0x00, 0x00,
+        0x0B, 0x49, 0x44, 0x41, 0x54, 0x78, 0x9C, 0x63, 0x60, 0x00, 0x02, 0x00,
+        0x00, 0x05, 0x00, 0x01, 0x7A, 0x5E, 0xAB, 0x3F, 0x00, 0x00, 0x00, 0x00,
+        0x49, 0x45, 0x4E, 0x44, 0xAE, 0x42, 0x60, 0x82,
+    ];
 
     /// <summary>The stand-in engine's bundle format: a zip, one entry per asset; here one "NAME.png".</summary>
     public static byte[] Zip(string name)
@@ -31,50 +42,5 @@ public static class Bundle
         using var aes = Aes.Create();
         aes.Key = new byte[32];
         return Convert.ToBase64String(aes.EncryptCbc(text, new byte[16]));
-    }
-
-    /// <summary>A white RGB PNG of the given size.</summary>
-    static byte[] MakePng(int w, int h)
-    {
-        var raw = new byte[h * (1 + w * 3)];
-        for (int y = 0; y < h; y++)
-            Array.Fill(raw, (byte)255, y * (1 + w * 3) + 1, w * 3); // filter byte 0, then white pixels
-        using var z = new MemoryStream();
-        using (var zs = new ZLibStream(z, CompressionLevel.Optimal, true)) zs.Write(raw);
-
-        var ihdr = new byte[13];
-        BinaryPrimitives.WriteInt32BigEndian(ihdr, w);
-        BinaryPrimitives.WriteInt32BigEndian(ihdr.AsSpan(4), h);
-        ihdr[8] = 8; // bit depth; colour type 2 (RGB), default compression, filter, no interlace
-        ihdr[9] = 2;
-
-        using var png = new MemoryStream();
-        png.Write([0x89, (byte)'P', (byte)'N', (byte)'G', 0x0D, 0x0A, 0x1A, 0x0A]);
-        Chunk(png, "IHDR", ihdr);
-        Chunk(png, "IDAT", z.ToArray());
-        Chunk(png, "IEND", []);
-        return png.ToArray();
-    }
-
-    static void Chunk(Stream png, string type, byte[] data)
-    {
-        var body = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
-        Span<byte> n = stackalloc byte[4];
-        BinaryPrimitives.WriteInt32BigEndian(n, data.Length);
-        png.Write(n);
-        png.Write(body);
-        BinaryPrimitives.WriteUInt32BigEndian(n, Crc32(body));
-        png.Write(n);
-    }
-
-    static uint Crc32(byte[] data)
-    {
-        uint c = 0xFFFFFFFF;
-        foreach (byte b in data)
-        {
-            c ^= b;
-            for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
-        }
-        return ~c;
     }
 }

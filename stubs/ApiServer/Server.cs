@@ -183,15 +183,16 @@ public static class Server
 
         Api("shop_item/list", c => List(seed.ShopItems.Select(s => new { s.ShopItemId, s.ShopItemName, s.ProductId, s.ShopId, s.Price })));
 
-        // A free item needs no receipt; a paid one needs a receipt and signature, each receipt used once.
+        // A free item needs no receipt; a paid one needs a receipt the billing stand-in signed for the
+        // item's product, each receipt used once.
         Api("shop_item/buy", c =>
         {
             var item = store.ShopItem(c.Int("shop_item_id"));
             if (item.Price > 0)
             {
                 string receipt = c.Text("receipt");
-                if (receipt == "" || c.Text("signature") == "")
-                    throw new ApiError(ErrorCodes.InAppPurchaseFailed, "購入情報がありません");
+                if (!Store.Signed(receipt, c.Text("signature"), item.ProductId))
+                    throw new ApiError(ErrorCodes.InAppPurchaseFailed, "購入情報が正しくありません");
                 if (!c.User.Receipts.Add(receipt)) throw new ApiError(ErrorCodes.AlreadyBought, "購入済みです");
             }
             store.Grant(c.User, item);
@@ -234,7 +235,8 @@ public static class Server
 
         Api("recommend/list", c => List(seed.Recommends));
         Api("history/list", c => List(c.User.History.Select(h => new { pc_soft_id = h.Key, last_played_time = h.Value })));
-        Api("ranking/list", c => List(seed.Rankings));
+        // Titles by play count, most played first (rank 1); ties keep the title order.
+        Api("ranking/list", c => List(seed.PcSofts.OrderByDescending(p => p.PlayCount).Select((p, i) => new RankEntry { Rank = i + 1, PcSoftId = p.PcSoftId })));
         Api("start/image", c => new { last_changed_time = seed.StartImageTime });
 
         // Images: the file name is the client's hash of the query, so the ids come from the query.

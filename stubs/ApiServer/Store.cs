@@ -3,6 +3,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 
 namespace ApiServer;
 
@@ -53,7 +54,6 @@ public class Seed
     public List<ShopItem> ShopItems { get; set; } = [];
     public List<Message> Messages { get; set; } = [];
     public List<RankEntry> Recommends { get; set; } = [];
-    public List<RankEntry> Rankings { get; set; } = [];
     public Dictionary<string, Page> Pages { get; set; } = [];
 }
 
@@ -74,6 +74,7 @@ public class PcSoft
     public string GenreIds { get; set; } = "";
     public string Description { get; set; } = "";
     public long PublishedTime { get; set; }
+    /// <summary>Plays finished (game/result) since the server started; ranking/list ranks by it.</summary>
     public int PlayCount { get; set; }
     public long LastChangedTimeThumb { get; set; }
     public long LastChangedTimeOriginal { get; set; }
@@ -238,6 +239,17 @@ public class Store
     {
         if (u.Tokens.TryGetValue(gameId, out var t) && (sent == t || sent == Sha1(u.Sid + "+" + t))) return t;
         throw new ApiError(ErrorCodes.InvalidRequest, "ゲームトークンが正しくありません");
+    }
+
+    /// <summary>
+    /// Whether signature is the billing stand-in's signature of receipt (stubs/Plugins/InAppPurchaseManager.cs:
+    /// Base64 of SHA-256 of the receipt) and the receipt, {"productId":...,"orderId":...}, is for productId.
+    /// </summary>
+    public static bool Signed(string receipt, string signature, string? productId)
+    {
+        if (signature != Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(receipt)))) return false;
+        try { return (JsonNode.Parse(receipt) as JsonObject)?["productId"] is JsonValue p && p.TryGetValue(out string? id) && id == productId; }
+        catch (Exception e) when (e is JsonException or ArgumentException) { return false; } // not JSON, or a key twice
     }
 
     static string Sha1(string s) => Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(s))).ToLowerInvariant();

@@ -77,7 +77,8 @@ public class InAppPurchaseManager : MonoBehaviour
 
 	public void RemoveReceipt(string transactionId) { Receipts.Remove(transactionId); }
 
-	private static Transaction NewTransaction(string productId)
+	// A paid purchase; the server stand-in accepts the receipt only with this signature.
+	internal static Transaction NewTransaction(string productId)
 	{
 		string id = "TX" + (++transactionCount).ToString("D6");
 		string receipt = "{\"productId\":\"" + productId + "\",\"orderId\":\"" + id + "\"}";

@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using App;
 using App.Data;
+using App.Data.Purchase;
 using App.Model;
 using UnityEngine;
 using Xunit;
@@ -100,7 +101,8 @@ public class DataLayerTests
     PCSoft soft = Ok<PCSoftList>(c => Api.GetPCSoftList(c, false)).items[0];
     int id = soft.pc_soft_id;
     Assert.NotEmpty(Ok<CharacterList>(c => Api.GetCharacterList(c, id)).items);
-    Assert.NotEmpty(Ok<GameStageList>(c => Api.GetGameStageList(c, false)).items);
+    GameStage stage1 = Ok<GameStageList>(c => Api.GetGameStageList(c, false)).items.Single(s => s.stage_id == 1);
+    Assert.Equal((8, 0, 3), (stage1.move_limit, stage1.time_limit, stage1.erase_block));
     Game game = Ok<GameList>(c => Api.GetGameList(c, id)).items[0];
     Assert.NotNull(Ok<BrandList>(c => Api.GetBrandList(c, false)).SelectByBrand_id(soft.brand_id));
     Assert.NotEmpty(Ok<GenreList>(c => Api.GetGenreList(c, false)).SelectByGenre_id(soft.genre_ids));
@@ -115,10 +117,21 @@ public class DataLayerTests
     Assert.Equal(game.game_id, Ok<SetFavoriteResult>(c => Api.SetFavorite(c, game.game_id)).game_id);
     Assert.Equal(id, Ok<PlayHistoryList>(c => Api.GetPlayHistoryList(c, false)).items.Single().pc_soft_id);
 
+    // The ranking counts plays: title 4, played twice, ranks above title 2, played once (no other test plays either).
+    foreach (int title in new[] { 4, 2, 4 })
+    {
+      int gameId = Ok<GameList>(c => Api.GetGameList(c, title)).items[0].game_id;
+      Ok<PlayGameResult>(c => Api.PlayGame(c, gameId, 0));
+      Ok<FinishGameResult>(c => Api.FinishGame(c, gameId, 0, Session.GameToken, false));
+    }
+    List<int> ranked = Ok<RankingList>(c => Api.GetRankingList(c, false)).items.OrderBy(r => r.rank).Select(r => r.pc_soft_id).ToList();
+    Assert.True(ranked.IndexOf(4) < ranked.IndexOf(2));
+
     ShopItem[] items = Ok<ShopItemList>(c => Api.GetShopItemList(c, false)).shopItems;
     ShopItem free = items.First(i => i.price == 0), paid = items.First(i => i.price > 0);
     Assert.Equal(free.shop_item_id, Ok<BuyShopItemResult>(c => Api.BuyFreeShopItem(c, free.shop_item_id)).shop_item_id);
-    Assert.Equal(paid.shop_item_name, Ok<BuyShopItemResult>(c => Api.BuyShopItem(c, paid.shop_item_id, "r-bob", "s")).shop_item_name);
+    Transaction bought = InAppPurchaseManager.NewTransaction(paid.product_id);
+    Assert.Equal(paid.shop_item_name, Ok<BuyShopItemResult>(c => Api.BuyShopItem(c, paid.shop_item_id, bought.Receipt, bought.Signature)).shop_item_name);
 
     Message first = Ok<MessageList>(c => Api.GetMessageList(c, false)).GetOpenableMessages()[0];
     Assert.Equal(first.message_title, Ok<MessageDetail>(c => Api.GetMessageDetail(c, first.message_id, false)).message_title);

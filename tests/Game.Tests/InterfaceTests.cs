@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using App;
 using App.Controller;
 using App.Data;
+using App.Data.Purchase;
 using App.Model;
 using App.Widget;
 using UnityEngine;
@@ -213,6 +214,21 @@ public class InterfaceTests
     Assert.True(Shows("StarFruits: 017"));
     Assert.Empty(InAppPurchaseManager.Unconsumed);
     Assert.Empty(InAppPurchaseManager.Receipts);
+
+    // The server takes only the billing's signed receipt for the item's own product (6: スターフルーツ 5個).
+    Transaction star = InAppPurchaseManager.NewTransaction("com.example.app.star5"), cherry = InAppPurchaseManager.NewTransaction("com.example.app.cherry5");
+    ErrorCode Buy(Transaction t, string signature)
+    {
+      APIResponse r = null;
+      NorridorApi.Instance.BuyShopItem(x => r = x, 6, t.Receipt, signature, false);
+      Assert.True(Player.WaitUntil(() => r != null, 15));
+      return r.ErrorCode;
+    }
+    Assert.Equal(ErrorCode.InAppPurchaseFailed, Buy(star, "fake"));
+    Assert.Equal(ErrorCode.InAppPurchaseFailed, Buy(cherry, cherry.Signature));
+    Assert.Equal(ErrorCode.NoError, Buy(star, star.Signature));
+    Player.Start("Top");
+    Assert.True(Shows("StarFruits: 022"));
   }
 
   [Fact]
