@@ -10,14 +10,12 @@ public class PageScrollView : MonoBehaviour {
 	// Use this for initialization
 	public virtual void Start () {
 	
-		// Callbacks are wired only when the scroll view is looked up here; one assigned in the
-		// Inspector gets none.
 		if (scrollView == null) {
 			scrollView = GetComponent<UIScrollView>();
-			scrollView.onStoppedMoving = OnSteppedMoving;
-			scrollView.onDragStarted = onDragStarted;
-			scrollView.onMomentumMove = onMomentumMove;
 		}
+		scrollView.onStoppedMoving = OnSteppedMoving;
+		scrollView.onDragStarted = onDragStarted;
+		scrollView.onMomentumMove = onMomentumMove;
 		startingScrollPosition = scrollView.panel.cachedTransform.localPosition;
 		scrollPositonX = scrollView.panel.cachedTransform.localPosition.x;
 	

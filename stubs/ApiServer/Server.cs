@@ -243,7 +243,11 @@ public static class Server
         app.MapGet("/v1/{kind}/image/{file}", (string kind, HttpRequest request) =>
         {
             string? name;
-            lock (store) name = ImageName(store, kind, new Call(request.Query, store));
+            lock (store)
+            {
+                if (store.FailNext.Remove(kind + "/image", out var status)) return Results.StatusCode(status);
+                name = ImageName(store, kind, new Call(request.Query, store));
+            }
             return name == null ? Results.NotFound() : Results.Bytes(Bundle.Zip(name), "application/zip");
         });
 

@@ -156,7 +156,7 @@ public class Store
 
     public readonly Seed Seed;
     public readonly Dictionary<string, UserState> Users = [];
-    /// <summary>Lets a test fail the next request to /v1/PATH with an HTTP status.</summary>
+    /// <summary>Lets a test fail the next request to /v1/PATH (an image: /v1/KIND/image) with an HTTP status.</summary>
     public readonly Dictionary<string, int> FailNext = [];
 
     public Store(string seedPath)

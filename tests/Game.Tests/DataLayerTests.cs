@@ -113,6 +113,8 @@ public class DataLayerTests
     PlayGameResult play = Ok<PlayGameResult>(c => Api.PlayGame(c, game.game_id, 0));
     Assert.Equal((user.cherry - 1, SALib.Hash.Generate(Session.ID + "+" + play.game_token)), (play.cherry, Session.GameToken));
     Assert.Equal(user.miracle_fruits - 1, Ok<ContinueGameResult>(c => Api.ContinueGame(c, game.game_id, Session.GameToken)).miracle_fruits);
+    // A refused continue (no miracle fruit left) keeps the game's token for the result.
+    Ok<ContinueGameResult>(c => Api.ContinueGame(c, game.game_id, Session.GameToken), true);
     Assert.Equal(1234, Ok<FinishGameResult>(c => Api.FinishGame(c, game.game_id, 1234, Session.GameToken, true)).score);
     Assert.Equal(game.game_id, Ok<SetFavoriteResult>(c => Api.SetFavorite(c, game.game_id)).game_id);
     Assert.Equal(id, Ok<PlayHistoryList>(c => Api.GetPlayHistoryList(c, false)).items.Single().pc_soft_id);

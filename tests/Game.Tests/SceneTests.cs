@@ -125,6 +125,7 @@ public class SceneTests
     World.Boot();
     Session.Clear();
     Player.Start("Registration");
+    Assert.Equal("Registration", Norridor.AppConfig.sceneNames[Norridor.AppConfig.sceneNames.Count - 1]);
     Click("RegisterButton");
     Assert.True(Shows(Localization.Get("error_nickname_empty")));
     Assert.False(Player.Click("RegisterButton"));
@@ -241,6 +242,8 @@ public class SceneTests
     Click("BackButton");
     Scene("Top");
     Assert.True(Shows("Icon#2: sprite message_open"));
+    // A gift opens with the shop list that Top's start-up chain loads; it ends with the user.
+    Assert.True(Player.WaitUntil(() => Active("UserName") && Text("UserName").Length > 0, 15));
     Click("MessageItem(Clone)#3");
     Scene("MessageDetail");
     Assert.True(Shows("ItemImage: sprite starFruit_image"));
@@ -354,6 +357,8 @@ public class SceneTests
   public void CharacterSelectShowsTitleAndStepsThroughCharacters()
   {
     World.NewUser("chara");
+    // A thumbnail whose download fails loads again on its retry, five seconds later.
+    World.Server.FailNext["character/image"] = 500;
     Characters();
     Assert.Equal("さくら坂の約束", Text("Title"));
     Assert.Equal("桜並木の坂道で交わした約束。\n春の学園恋愛アドベンチャー。", Text("Description"));
@@ -361,6 +366,7 @@ public class SceneTests
     Assert.True(Shows("Brand: ひだまりソフト"));
     Assert.True(Shows("Genre: 恋愛アドベンチャー,学園"));
     Assert.True(Shows("Image#3: texture character_3_thumb"));
+    Assert.True(Shows("texture character_1_thumb") && Shows("texture character_2_thumb"));
     Assert.True(Shows("StarFruits: 001"));
     Assert.True(Active("Star1/Star_Off"));
     Assert.False(Player.Click("PrevButton"));
@@ -378,6 +384,7 @@ public class SceneTests
     Assert.True(Player.Find("PrevButton").GetComponent<UIButton>().isEnabled);
     Click("PrevButton");
     Assert.True(Shows("Name: 春野さくら"));
+    World.Server.FailNext["character/image"] = 500;
     Click("NameBox");
     Assert.True(Shows("Picture: texture character_1_original"));
     Assert.Equal("明るい幼なじみ。\n坂の上の家に住む。", Text("CharacterPopup/Description"));
@@ -536,5 +543,14 @@ public class SceneTests
     Assert.True(Shows("Name: 春野さくら"));
     Assert.False(Active("Star1/Star_Off"));
     Assert.True(Active("Star2/Star_Off"));
+
+    // The history holds one title; a tap on the placeholder tile beside it stays on Top.
+    Click("BackButton");
+    Scene("Top");
+    Click("3_Sort");
+    Assert.True(Player.WaitUntil(() => Titles() == "1-", 15));
+    Click("GameTitle(Clone)#2");
+    Player.Wait(0.5f);
+    Assert.Equal("Top", Application.loadedLevelName);
   }
 }

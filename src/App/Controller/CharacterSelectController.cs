@@ -48,10 +48,9 @@ namespace App.Controller
 			if(texture != null){
 				softTexture.mainTexture = texture;
 			}
-			// ShowError does not stop this method, so the soft.pc_soft_id access below still runs
-			// when no title was transferred.
 			if(soft == null){
 				MessageBox.ShowError(Localization.Get("unknown_error"), ErrorHandleType.Fatal);
+				return;
 			}
 			// Brand and genre lookups run alongside the character list; only the character chain
 			// closes the loading overlay.

@@ -8,9 +8,9 @@ namespace App.Controller
 	public class IntroductionController : SceneController<IntroductionController>
 	{
 		// Use this for initialization
-		void Start ()
+		public override void Start ()
 		{
-		
+			base.Start();
 		}
 	
 		// Update is called once per frame

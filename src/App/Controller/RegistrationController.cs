@@ -14,9 +14,9 @@ namespace App.Controller
 		public UIInput nicknameInput;
 
 		// Use this for initialization
-		void Start ()
+		public override void Start ()
 		{
-		
+			base.Start();
 		}
 	
 		// Update is called once per frame

@@ -34,9 +34,16 @@ namespace App.Data
         return null;
       }
       
-      byte[] decreptedBundleBytes = ((TextAsset)encryptedAssetBundle.mainAsset).bytes;
-      AssetBundle result = DecodeEncryptedMultipleAssetBundle(decreptedBundleBytes);
-      encryptedAssetBundle.Unload(true);
+      AssetBundle result;
+      try
+      {
+        byte[] decreptedBundleBytes = ((TextAsset)encryptedAssetBundle.mainAsset).bytes;
+        result = DecodeEncryptedMultipleAssetBundle(decreptedBundleBytes);
+      }
+      finally
+      {
+        encryptedAssetBundle.Unload(true);
+      }
 
       return result;
     }
@@ -48,6 +55,11 @@ namespace App.Data
     public static AssetBundle DecodeEncryptedMultipleAssetBundle(byte[] encryptedbytes)
     {
       byte[] decreptedBundleBytes = Decryptor.Instance.Decrypt(encryptedbytes);
+
+      if (decreptedBundleBytes == null)
+      {
+        return null;
+      }
       
       AssetBundle encryptedAssetBundle = AssetBundle.CreateFromMemoryImmediate(decreptedBundleBytes);
 
@@ -56,11 +68,17 @@ namespace App.Data
         return null;
       }
       
-      byte[] mainBundleBytes = ((TextAsset)encryptedAssetBundle.mainAsset).bytes;
-      
+      byte[] mainBundleBytes;
       // The wrapper is unloaded before the inner bundle is created, once its bytes have been
       // copied out.
-      encryptedAssetBundle.Unload(true);
+      try
+      {
+        mainBundleBytes = ((TextAsset)encryptedAssetBundle.mainAsset).bytes;
+      }
+      finally
+      {
+        encryptedAssetBundle.Unload(true);
+      }
       
       return AssetBundle.CreateFromMemoryImmediate(mainBundleBytes);
     }

@@ -372,7 +372,11 @@ namespace App.Data
         }
 
         cmd.www = null;
-        _loadCommandsDic.Remove(cmd.key);
+        // CancelAllQueue already dropped a canceled command's key; a new load may hold it now.
+        if (!cmd.isCanceled)
+        {
+          _loadCommandsDic.Remove(cmd.key);
+        }
         _currentCommands.Remove(cmd);
       }
     }
@@ -470,8 +474,7 @@ namespace App.Data
 
       /// <summary>
       /// Does nothing once canceled. Senders with a null owner are skipped. A successful bundle
-      /// lacking the requested asset becomes an AssetBundleEmpty Interruption for that sender and
-      /// every sender after it, because errorCode is overwritten.
+      /// lacking the requested asset becomes an AssetBundleEmpty Interruption for that sender only.
       /// </summary>
       public void CallSenders(AssetBundle assetBundle, LoadCommand cmd,
                               ErrorCode errorCode, ErrorHandleType errorType, string message)
@@ -492,10 +495,15 @@ namespace App.Data
 
         foreach (SenderInfo info in senders)
         {
-          if (info.owner == null)
+          // owner is typed object, so a destroyed GameObject is caught by Equals, not by ==.
+          if (info.owner == null || info.owner.Equals(null))
           {
             continue;
           }
+
+          ErrorCode senderErrorCode = errorCode;
+          ErrorHandleType senderErrorType = errorType;
+          string senderMessage = message;
 
           if (assetBundle != null)
           {
@@ -510,13 +518,13 @@ namespace App.Data
 
             if (mainAssetBuf == null && errorCode == ErrorCode.NoError)
             {
-              message = Localization.Get("invalid_server_data");
-              errorCode = ErrorCode.AssetBundleEmpty;
-              errorType = ErrorHandleType.Interruption;
+              senderMessage = Localization.Get("invalid_server_data");
+              senderErrorCode = ErrorCode.AssetBundleEmpty;
+              senderErrorType = ErrorHandleType.Interruption;
             }
           }
 
-          Result result = new Result(info, mainAssetBuf, allAssetsBuf, cmd, errorCode, errorType, message);
+          Result result = new Result(info, mainAssetBuf, allAssetsBuf, cmd, senderErrorCode, senderErrorType, senderMessage);
 
           info.callback(result);
         }

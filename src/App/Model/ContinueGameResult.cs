@@ -26,9 +26,12 @@ namespace App.Model
         {
             ContinueGameResult result = Create<ContinueGameResult>(www);
 
-            // Only the WWW path stores the new token in Session; the JSON path leaves
-            // Session.GameToken unchanged.
-            Session.GameToken = result.game_token;
+            // Only the WWW path stores the new token in Session, and only from a successful
+            // answer; the JSON path leaves Session.GameToken unchanged.
+            if (result.Success)
+            {
+                Session.GameToken = result.game_token;
+            }
 
             return result;
         }

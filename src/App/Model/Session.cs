@@ -81,6 +81,7 @@ namespace App.Model
 				if (!ExistsUid) {
 					var guid = System.Guid.NewGuid();
 					session.uid = guid.ToString("N");
+					session.Save();
 				}  
 				return session.uid; 
 			}

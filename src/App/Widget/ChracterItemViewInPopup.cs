@@ -8,6 +8,7 @@ namespace App.Widget {
 	{
 		public UITexture image;
 		private int retryCount = 5;
+		private Character chracter;
 		
 		public ChracterItemViewInPopup ()
 		{
@@ -24,6 +25,7 @@ namespace App.Widget {
 		/// </summary>
 		public void LoadImage (Character chracter)
 		{
+			this.chracter = chracter;
 			image.mainTexture = Resources.Load ("Textures/CharacterSelect/chracterDefault_pop") as Texture2D;
 			
 			NorridorAssetBundleLoader.Instance.LoadCharacterImageOriginal (
@@ -34,7 +36,7 @@ namespace App.Widget {
 					// retryCount is never reset, so five retries, five seconds apart, are shared
 					// across all calls on this instance.
 					if ((this.retryCount -= 1) >= 0) {
-						this.Invoke ("LoadImage", 5.0f); 
+						this.Invoke ("RetryLoadImage", 5.0f); 
 						Debug.Log ("Retrying...");
 					} else {
 						Debug.LogWarning ("Retry Over");
@@ -43,6 +45,11 @@ namespace App.Widget {
 			},
 			chracter,
 			this.gameObject);
+		}
+
+		private void RetryLoadImage ()
+		{
+			LoadImage (this.chracter);
 		}
 	}
 }

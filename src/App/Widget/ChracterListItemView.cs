@@ -8,6 +8,7 @@ namespace App.Widget {
 		public UITexture image;
 		
 		private int retryCount = 5;
+		private Character chracter;
 		
 		public ChracterListItemView ()
 		{
@@ -27,6 +28,7 @@ namespace App.Widget {
 		
 		private void LoadImage (Character chracter)
 		{
+			this.chracter = chracter;
 			// No placeholder is set. The image object is activated after every result, even a
 			// failure.
 			NorridorAssetBundleLoader.Instance.LoadCharacterImageThumb (
@@ -37,7 +39,7 @@ namespace App.Widget {
 					// retryCount is never reset, so five retries, five seconds apart, are shared
 					// across all calls.
 					if ((this.retryCount -= 1) >= 0) {
-						this.Invoke ("LoadImage", 5.0f); 
+						this.Invoke ("RetryLoadImage", 5.0f); 
 						Debug.Log ("Retrying...");
 					} else {
 						Debug.LogWarning ("Retry Over");
@@ -47,6 +49,11 @@ namespace App.Widget {
 			},
 			chracter,
 			this.gameObject);
+		}
+
+		private void RetryLoadImage ()
+		{
+			LoadImage (this.chracter);
 		}
 	}
 }

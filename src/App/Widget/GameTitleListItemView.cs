@@ -56,6 +56,10 @@ namespace App.Widget
 		/// </summary>
 		private void OnClick()
 		{
+			// The placeholder tiles that fill the last row hold no title.
+			if (null == soft) {
+				return;
+			}
 			var spotがほしい=SceneDataTransfer<CharacterSelectDataTransfer>.Instance;
 			spotがほしい.selectedSoft = soft;
 			spotがほしい.softTexture = (Texture2D)image.mainTexture;
