@@ -14,9 +14,11 @@ public class SceneTests
 {
   static void Click(string path) { Assert.True(Player.Click(path), "click " + path); }
 
+  // A text that does not show fails with the screen in the message.
   static bool Shows(string text, float seconds = 15)
   {
-    return Player.WaitUntil(() => Player.Screen().Contains(text), seconds);
+    Assert.True(Player.WaitUntil(() => Player.Screen().Contains(text), seconds), "not shown: " + text + "\n" + Player.Screen());
+    return true;
   }
 
   static void Scene(string name)
