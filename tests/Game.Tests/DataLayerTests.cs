@@ -15,7 +15,7 @@ using Xunit;
 using CB = System.Action<App.Data.GameAPI.Callback>;
 using Results = System.Collections.Generic.List<App.Data.AssetBundleLoader.Result>;
 
-// Issue 7's jobs against the server stand-in through the services' Instance, then the models' rules.
+// The data layer's calls against the server stand-in through the services' Instance, then the models' rules.
 public class DataLayerTests
 {
   // A NorridorApi asking for any path or https URL: HTTP failures and silence.

@@ -7,8 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The scenes as a user meets them (issue 9 jobs 1-12, issue 10 jobs 1, 2, 4, 5), through the
-/// player against the server stand-in.
+/// The scenes as a user meets them, through the player against the server stand-in.
 /// </summary>
 public class SceneTests
 {
