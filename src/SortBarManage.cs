@@ -63,14 +63,14 @@ public class SortBarManage : MonoBehaviour
 		SortButtonOnClickHandler (buttons [0]);
 	}
 	
-	public void SortButtonOnClickHandler (GameObject obj)
+	public void SortButtonOnClickHandler (GameObject button)
 	{
-		Vector3 p = obj.transform.localPosition;
+		Vector3 p = button.transform.localPosition;
 		p.y = arrow.transform.localPosition.y;
 		arrow.transform.localPosition = p;
 
-		int num = int.Parse (obj.name.Split ('_') [0]);
-		string name = isTopSortBar ? top [num - 1, 0] : category [num - 1, 0];
+		int buttonNumber = int.Parse (button.name.Split ('_') [0]);
+		string name = isTopSortBar ? top [buttonNumber - 1, 0] : category [buttonNumber - 1, 0];
 		SetTextBarText (name);
 	}
 

@@ -91,12 +91,12 @@ namespace App.Controller
 				grid.transform.RemoveChildren();
 				foreach(Character character in characters){
 
-					GameObject chract = Instantiate(Resources.Load("Prefabs/CharacterThumbnail")) as GameObject;
-					chract.transform.parent = gridObj.transform;
-					chract.transform.localScale = new Vector3(1, 1, 1);
+					GameObject thumbnail = Instantiate(Resources.Load("Prefabs/CharacterThumbnail")) as GameObject;
+					thumbnail.transform.parent = gridObj.transform;
+					thumbnail.transform.localScale = new Vector3(1, 1, 1);
 					
-					ChracterListItemView script = chract.GetComponent<ChracterListItemView>();
-					script.Initialize(character);
+					ChracterListItemView view = thumbnail.GetComponent<ChracterListItemView>();
+					view.Initialize(character);
 					Debug.Log("*** chractor id : " + character.character_id + ", name : " + character.character_name);
 				}
 				// Repositions only after every thumbnail is parented, so the grid lays out the
@@ -154,11 +154,11 @@ namespace App.Controller
 
 
 
-			Character chac = characters[page - 1];
-			boxChracterName.text = chac.character_name;
+			Character character = characters[page - 1];
+			boxChracterName.text = character.character_name;
 
 
-			GameList games = gameList.SelectByCharacter(chac.character_id);
+			GameList games = gameList.SelectByCharacter(character.character_id);
 
 
 			// クリアステージの取得

@@ -95,8 +95,8 @@ namespace App.Controller
 		private void FinishGameListCallback (APIResponse response, bool clearFlag)
 		{
 			if(ValidateResponseWhileStartup(response)){
-				var story = (FinishGameResult)response;
-				GotoGameResult(story, clearFlag);
+				var result = (FinishGameResult)response;
+				GotoGameResult(result, clearFlag);
 			}
 		}
 
@@ -104,9 +104,9 @@ namespace App.Controller
 		/// Skips the server and opens the result scene with a fixed score of 100 marked as cleared.
 		/// </summary>
 		public void DebugButtonHandler(){
-			FinishGameResult story = new FinishGameResult();
-			story.score = 100;
-			GotoGameResult(story, true);
+			FinishGameResult result = new FinishGameResult();
+			result.score = 100;
+			GotoGameResult(result, true);
 		}
 
 		public void GotoGameResult(FinishGameResult gameResult, bool clearFlag){
@@ -159,9 +159,9 @@ namespace App.Controller
 		/// </summary>
 		public void OnNoUse()
 		{
-			var story = new FinishGameResult();
-			story.score = 100;
-			GotoGameResult(story, false);
+			var result = new FinishGameResult();
+			result.score = 100;
+			GotoGameResult(result, false);
 		}
 	}
 }

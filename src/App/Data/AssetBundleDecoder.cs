@@ -37,8 +37,8 @@ namespace App.Data
       AssetBundle result;
       try
       {
-        byte[] decreptedBundleBytes = ((TextAsset)encryptedAssetBundle.mainAsset).bytes;
-        result = DecodeEncryptedMultipleAssetBundle(decreptedBundleBytes);
+        byte[] encryptedBundleBytes = ((TextAsset)encryptedAssetBundle.mainAsset).bytes;
+        result = DecodeEncryptedMultipleAssetBundle(encryptedBundleBytes);
       }
       finally
       {
@@ -54,16 +54,16 @@ namespace App.Data
     /// </summary>
     public static AssetBundle DecodeEncryptedMultipleAssetBundle(byte[] encryptedbytes)
     {
-      byte[] decreptedBundleBytes = Decryptor.Instance.Decrypt(encryptedbytes);
+      byte[] decryptedBundleBytes = Decryptor.Instance.Decrypt(encryptedbytes);
 
-      if (decreptedBundleBytes == null)
+      if (decryptedBundleBytes == null)
       {
         return null;
       }
       
-      AssetBundle encryptedAssetBundle = AssetBundle.CreateFromMemoryImmediate(decreptedBundleBytes);
+      AssetBundle wrapperBundle = AssetBundle.CreateFromMemoryImmediate(decryptedBundleBytes);
 
-      if (encryptedAssetBundle == null)
+      if (wrapperBundle == null)
       {
         return null;
       }
@@ -73,11 +73,11 @@ namespace App.Data
       // copied out.
       try
       {
-        mainBundleBytes = ((TextAsset)encryptedAssetBundle.mainAsset).bytes;
+        mainBundleBytes = ((TextAsset)wrapperBundle.mainAsset).bytes;
       }
       finally
       {
-        encryptedAssetBundle.Unload(true);
+        wrapperBundle.Unload(true);
       }
       
       return AssetBundle.CreateFromMemoryImmediate(mainBundleBytes);

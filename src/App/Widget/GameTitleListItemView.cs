@@ -60,11 +60,11 @@ namespace App.Widget
 			if (null == soft) {
 				return;
 			}
-			var spotがほしい=SceneDataTransfer<CharacterSelectDataTransfer>.Instance;
-			spotがほしい.selectedSoft = soft;
-			spotがほしい.softTexture = (Texture2D)image.mainTexture;
+			var dataTransfer=SceneDataTransfer<CharacterSelectDataTransfer>.Instance;
+			dataTransfer.selectedSoft = soft;
+			dataTransfer.softTexture = (Texture2D)image.mainTexture;
 
-			spotがほしい.TransferScene("CharacterSelect");
+			dataTransfer.TransferScene("CharacterSelect");
 		}
 		#endregion
 	}
