@@ -12,7 +12,7 @@ public class TapArrowButtonHandler : MonoBehaviour
 	void Start() {
 		// scrollView must carry a CharacterSelectPageScrollView, or clicks fail.
 		if (pageScrollView == null) {
-			pageScrollView = (CharacterSelectPageScrollView)scrollView.GetComponent<CharacterSelectPageScrollView>();
+			pageScrollView = scrollView.GetComponent<CharacterSelectPageScrollView>();
 		}
 	}
 

@@ -74,7 +74,7 @@ namespace App.Model {
 			get { 
 				var remainTime = this.StaminaRecoveryRemainTime;
 				// Minutes are total minutes, so 1 h 5 min 3 s gives "65:03".
-				return string.Format("{0:00}:{1:00}", Mathf.FloorToInt((float)remainTime.TotalMinutes), Mathf.FloorToInt((float)remainTime.Seconds));
+				return string.Format("{0:00}:{1:00}", Mathf.FloorToInt((float)remainTime.TotalMinutes), Mathf.FloorToInt(remainTime.Seconds));
 			}
 		}
 

@@ -59,7 +59,7 @@ namespace App.Widget {
 				if (r.Success) {
 					PlaySound(soundOnContinue);
 					NorridorApi.Instance.GetUser(null, false, true);
-					callback(((ContinueGameResult)r));
+					callback((ContinueGameResult)r);
 					Close();
 				} else {
 					MessageBox.ShowError(r, null);
