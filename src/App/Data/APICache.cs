@@ -31,8 +31,7 @@ namespace App.Data
       }
 
       T t = new T();
-      T tempInstance = t.CreateNew(jsonText) as T;
-      return tempInstance;
+      return t.CreateNew(jsonText) as T;
     }
 
     /// <summary>

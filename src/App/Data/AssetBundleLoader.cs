@@ -328,7 +328,6 @@ namespace App.Data
           else
           {
             AssetBundle decryptBundle = null;
-            AssetBundle decryptedBundle = null;
 
             if (!encrypted)
             {
@@ -345,9 +344,8 @@ namespace App.Data
 
               if (encryptedData != null)
               {
-                decryptedBundle = DecryptAssetBundle(encryptedData, cmd.bundleType);
+                decryptBundle = DecryptAssetBundle(encryptedData, cmd.bundleType);
               }
-              decryptBundle = decryptedBundle;
             }
 
             if (decryptBundle == null)

@@ -32,8 +32,7 @@ namespace App.Model
 					}
 				}
 			}
-			string genreNamesText = string.Join(",", genreNames.ToArray());
-			return genreNamesText;
+			return string.Join(",", genreNames.ToArray());
 		}
 		protected override string GetCacheKey()
 		{

@@ -33,8 +33,7 @@ namespace App.Model
 
     public override APIResponse CreateNew(string jsonText)
     {
-      var result = Create<LoginResult>(jsonText);
-      return result;
+      return Create<LoginResult>(jsonText);
     }
 
     public override APIResponse CreateFromCache(string id)

@@ -24,12 +24,11 @@ namespace App.Model
         public Brand SelectByBrand_id(int brand_id)
         {
 			Brand result = null;
-			Brand[] array = items;
-			foreach (Brand current in array)
+			foreach (Brand brand in items)
 			{
-				if (current.brand_id == brand_id)
+				if (brand.brand_id == brand_id)
 				{
-					result = current;
+					result = brand;
 					break;
 				}
 			}

@@ -38,9 +38,7 @@ namespace App.Model
 
         public override APIResponse CreateNew(string jsonText)
         {
-            ContinueGameResult result = Create<ContinueGameResult>(jsonText);
-
-            return result;
+            return Create<ContinueGameResult>(jsonText);
         }
     }
 }

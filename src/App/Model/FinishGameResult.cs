@@ -27,16 +27,12 @@ namespace App.Model
         public override APIResponse CreateNew(UnityEngine.WWW www)
         {
             // Unlike ContinueGameResult, game_token is not copied into Session.
-            FinishGameResult result = Create<FinishGameResult>(www);
-
-            return result;
+            return Create<FinishGameResult>(www);
         }
 
         public override APIResponse CreateNew(string jsonText)
         {
-            FinishGameResult result = Create<FinishGameResult>(jsonText);
-
-            return result;
+            return Create<FinishGameResult>(jsonText);
         }
     }
 }

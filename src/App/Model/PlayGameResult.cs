@@ -30,8 +30,7 @@ namespace App.Model {
 		}
 
 		public override APIResponse CreateNew(string jsonText) {
-			var response = APIResponse.Create<PlayGameResult>(jsonText);
-			return response;
+			return APIResponse.Create<PlayGameResult>(jsonText);
 		}
 
 		/// <summary>

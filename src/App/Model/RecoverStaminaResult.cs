@@ -23,13 +23,11 @@ namespace App.Model {
 		/// Nothing here updates Session or the cached User.
 		/// </summary>
 		public override APIResponse CreateNew(WWW www) {
-			var response = APIResponse.Create<RecoverStaminaResult>(www);
-			return response;
+			return APIResponse.Create<RecoverStaminaResult>(www);
 		}
 
 		public override APIResponse CreateNew(string jsonText) {
-			var response = APIResponse.Create<RecoverStaminaResult>(jsonText);
-			return response;
+			return APIResponse.Create<RecoverStaminaResult>(jsonText);
 		}
 
 		/// <summary>

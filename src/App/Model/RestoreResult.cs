@@ -30,8 +30,7 @@ namespace App.Model {
 		/// Does not touch Session.
 		/// </summary>
 		public override APIResponse CreateNew(string jsonText) {
-			var response = APIResponse.Create<RestoreResult>(jsonText);
-			return response;
+			return APIResponse.Create<RestoreResult>(jsonText);
 		}
 
 		public override APIResponse CreateFromCache(string id) {

@@ -23,13 +23,11 @@ namespace App.Model {
 		/// Neither creation path stores anything in Session.
 		/// </summary>
 		public override APIResponse CreateNew(WWW www) {
-			var response = APIResponse.Create<SetFavoriteResult>(www);
-			return response;
+			return APIResponse.Create<SetFavoriteResult>(www);
 		}
 
 		public override APIResponse CreateNew(string jsonText) {
-			var response = APIResponse.Create<SetFavoriteResult>(jsonText);
-			return response;
+			return APIResponse.Create<SetFavoriteResult>(jsonText);
 		}
 
 		/// <summary>

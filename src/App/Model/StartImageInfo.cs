@@ -23,13 +23,11 @@ namespace App.Model {
 		/// Neither creation path updates Session.
 		/// </summary>
 		public override APIResponse CreateNew(WWW www) {
-			var response = APIResponse.Create<StartImageInfo>(www);
-			return response;
+			return APIResponse.Create<StartImageInfo>(www);
 		}
 
 		public override APIResponse CreateNew(string jsonText) {
-			var response = APIResponse.Create<StartImageInfo>(jsonText);
-			return response;
+			return APIResponse.Create<StartImageInfo>(jsonText);
 		}
 
 		/// <summary>
