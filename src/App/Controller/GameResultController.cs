@@ -92,7 +92,7 @@ namespace App.Controller{
 		private void LoadImage(Game game){
 
 			NorridorAssetBundleLoader.Instance.LoadGameImage((r) => {
-				if(r.errorCode == 0){
+				if(r.errorCode == ErrorCode.Success){
 					Texture2D texture = (Texture2D)r.mainAsset;
 					if(texture != null && lwfSampleObject != null){
 						lwfSampleObject.ChangeTexture(texture, "gameEndAnimation/LWF/gameEndAnimation/gazou");

@@ -191,8 +191,8 @@ namespace App.Controller
             SetNavigationTitle("TOP");
             ActiveContents(kViewKind.Top);
 
-            // Index 0 must hold the TopController, which matches kViewKind.Top.
-            GameObject scrollViewObject = mainContentsList[0];
+            // The kViewKind.Top entry must hold the TopController.
+            GameObject scrollViewObject = mainContentsList[(int)kViewKind.Top];
             TopController controller = scrollViewObject.GetComponent<TopController>();
             controller.ResetSelectedGenre();
             controller.orderType = PCSoftList.Order.ReleaseDate;
